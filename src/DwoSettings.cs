@@ -17,6 +17,16 @@ namespace CyteTo
         public uint speed_limit_kmh { get; set; }
     }
 
+    /// <summary>
+    /// General logger settings carried in a HUG configuration file; null means absent.
+    /// </summary>
+    public sealed class HugGeneralSettings
+    {
+        public string FolderName { get; set; }
+        public uint? Can1Bitrate { get; set; }
+        public bool? Can1Termination { get; set; }
+    }
+
     public sealed class HugFileSettings
     {
         public int entry { get; set; }

@@ -20,6 +20,24 @@ using System.Threading.Tasks;
 namespace CyteTo
 {
     /// <summary>
+    /// The serial port operations SerialPortConnection uses, so the connection does not depend on
+    /// SerialPort itself.
+    /// </summary>
+    internal interface ISerialPortDevice : IDisposable
+    {
+        string PortName { get; }
+        void Open();
+        int BytesToRead { get; }
+        string ReadExisting();
+        string ReadLine();
+        void Write(string text);
+        void DiscardInBuffer();
+        void DiscardOutBuffer();
+        bool RtsEnable { set; }
+        bool DtrEnable { set; }
+    }
+
+    /// <summary>
     /// Forwards each member straight to the wrapped SerialPort with no extra logic.
     /// </summary>
     internal sealed class SerialPortDevice : ISerialPortDevice, IDisposable
