@@ -93,8 +93,8 @@ namespace CyteTo
         /// <summary>
         /// Sorted with ordinal comparison, so keys enumerate in a fixed culture-independent order.
         /// </summary>
-        private SortedDictionary<string, JsonElement> _configurationSaveValues =
-            new SortedDictionary<string, JsonElement>(StringComparer.Ordinal);
+        private SortedDictionary<string, System.Xml.Linq.XElement> _configurationSaveValues =
+            new SortedDictionary<string, System.Xml.Linq.XElement>(StringComparer.Ordinal);
         private DateTime _espLogReferenceLocal = DateTime.MinValue;
         private long _espLogReferenceTickMs = -1;
         private readonly StringBuilder _pendingDebugOutput = new StringBuilder();
@@ -922,8 +922,8 @@ namespace CyteTo
         /// </summary>
         private bool TryGetRs232BaudRatesForWrite(out uint port1, out uint port2)
         {
-            bool ok1 = jd("rs232a_baud", PanelRS232.RS232_1_Baud, out port1);
-            bool ok2 = jd("rs232b_baud", PanelRS232.RS232_2_Baud, out port2);
+            bool ok1 = TryGetRs232BaudRate("rs232a_baud", PanelRS232.RS232_1_Baud, out port1);
+            bool ok2 = TryGetRs232BaudRate("rs232b_baud", PanelRS232.RS232_2_Baud, out port2);
             return ok1 && ok2;
         }
 

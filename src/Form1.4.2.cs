@@ -20,6 +20,9 @@ namespace CyteTo
 {
     public partial class Form1 : Form
     {
+        private int _loadedCanExternalFormat;
+        private int _loadedCanExternalDestination = 1;
+
         private void InvalidateConfigReadState()
         {
             ConfigReadisValid = false;
@@ -676,31 +679,6 @@ namespace CyteTo
             });
         }
 
-        private void ResetConfigurationToDefaults()
-        {
-            PanelConfiguration.SetResetConfigurationBusy(true);
-            SafeInvoke(COMstatus, () =>
-            {
-                COMstatus.Text = "Resetting config...";
-                COMstatus.BackColor = Color.Yellow;
-            });
-            SendJsonCommand("{\"cfgCmdAvi\":{\"config_reset_defaults\":true}}");
-
-            _ = Task.Run(async () =>
-            {
-                await Task.Delay(1000).ConfigureAwait(false);
-                if (_isShuttingDown)
-                {
-                    return;
-                }
-                InvalidateConfigReadState();
-                _lastSerialReceiveUtc = DateTime.MinValue;
-                _configReadNotBeforeUtc = DateTime.MinValue;
-                TryRequestFullConfigRead();
-                PanelConfiguration.SetResetConfigurationBusy(false);
-            });
-        }
-
         private static Dictionary<string, object> ReadConfigurationRestoreValues(XDocument document)
         {
             if (document == null)
@@ -790,62 +768,5 @@ namespace CyteTo
 
             return text;
         }
-
-        private void ScheduleFullConfigReadAfterHardwareReset()
-        {
-            InvalidateConfigReadState();
-            _lastSerialReceiveUtc = DateTime.MinValue;
-            _configReadNotBeforeUtc = DateTime.UtcNow + _hardwareResetConfigReadDelay;
-            COMoutString = "";
-            COMinString = "";
-            lock (_serialInputSync)
-            {
-                COMinStringCollect = "";
-            }
-            lock (_receivedJsonSync)
-            {
-                _receivedJsonMessages.Clear();
-            }
-
-            SafeInvoke(COMstatus, () => { COMstatus.Text = "Reading config..."; });
-            SafeInvoke(COMstatus, () => { COMstatus.BackColor = Color.Yellow; });
-
-            _ = Task.Run(async () =>
-            {
-                await Task.Delay(_hardwareResetConfigReadDelay).ConfigureAwait(false);
-                if (_isShuttingDown)
-                {
-                    return;
-                }
-                TryRequestFullConfigRead();
-            });
-        }
-
-        private void MQTTKey_MouseUp(object sender, MouseEventArgs e)
-        {
-
-            if (e.Button == MouseButtons.Right)
-            {
-                /* creates Item Menu Strip */
-                ContextMenuStrip cm = new ContextMenuStrip();
-                /* adds copy option to the context menu */
-                cm.Items.Add("Copyss", null, (object s, EventArgs ev) =>
-                { PanelMQTT.RootCA.Copy(); });
-                /* adds paste option to context menu */
-                cm.Items.Add("Insert", null, (object s, EventArgs ev) =>
-                { PanelMQTT.RootCA.Paste(); });
-                /* adds cut option to context menu */
-                cm.Items.Add("Cut", null, (object s, EventArgs ev) =>
-                { PanelMQTT.RootCA.Cut(); });
-                /* Shows the context menu */
-                cm.Show(PanelMQTT.RootCA, e.Location);
-            }
-        }
-
-        private void SetFirmwareSerialPortAsync(string portName)
-        {
-            SafeInvoke(PanelFWUpdate, () => PanelFWUpdate.SerialPortNumber = portName);
-        }
-
     }
 }

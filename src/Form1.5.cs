@@ -407,7 +407,7 @@ namespace CyteTo
             }
         }
 
-        private void SetComStatusAsync(string text, Color backColor, bool useVisualStyleBackColor)
+        private void SetComStatusAsync(string text, Color backColor, bool useVisualStyleBackColor = false, bool enableButton = true)
         {
             SafeInvoke(COMstatus, () =>
             {
@@ -417,11 +417,13 @@ namespace CyteTo
                 // already shown.
                 if (COMstatus.Text == text &&
                     COMstatus.BackColor == backColor &&
-                    COMstatus.UseVisualStyleBackColor == useVisualStyleBackColor)
+                    COMstatus.UseVisualStyleBackColor == useVisualStyleBackColor &&
+                    COMstatus.Enabled == enableButton)
                 {
                     return;
                 }
 
+                COMstatus.Enabled = enableButton;
                 COMstatus.UseVisualStyleBackColor = useVisualStyleBackColor;
                 COMstatus.Text = text;
                 COMstatus.BackColor = backColor;

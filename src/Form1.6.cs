@@ -10,9 +10,6 @@
  * CompleteCanConfigurationRead, and a failure while handling one message is written to the debug
  * view without stopping the loop.
  */
-using CyteTo.Controls;
-using CyteTo.UI.Sync;
-using CyteTo.UI.Views;
 using Point = System.Drawing.Point;
 using System;
 using System.Collections.Generic;

@@ -267,7 +267,7 @@ namespace CyteTo
                 return;
 
             connection.Dispose();
-            _ = connection.CleanupCompleted.ContinueWith(_ =>
+            _ = connection.CleanupCompleted.ContinueWith(task =>
             {
                 Interlocked.Exchange(ref _nextSerialConnectUtcTicks, DateTime.UtcNow.AddMilliseconds(500).Ticks);
                 _serialClosingPorts.TryRemove(connection, out _);

@@ -33,12 +33,12 @@ namespace CyteTo
             using var dialog = new SaveFileDialog
             {
                 Title = "Save Configuration",
-                Filter = "JSON configuration (*.json)|*.json",
+                Filter = "XML configuration (*.xml)|*.xml",
                 FilterIndex = 1,
-                DefaultExt = "json",
+                DefaultExt = "xml",
                 AddExtension = true,
                 OverwritePrompt = true,
-                FileName = "LorsatecConfiguration_" + DateTime.Now.ToString("yyyyMMdd_HHmmss", System.Globalization.CultureInfo.InvariantCulture) + ".json"
+                FileName = "LorsatecConfiguration_" + DateTime.Now.ToString("yyyyMMdd_HHmmss", System.Globalization.CultureInfo.InvariantCulture) + ".xml"
             };
 
             if (dialog.ShowDialog(this) != DialogResult.OK)
@@ -54,9 +54,9 @@ namespace CyteTo
             using var dialog = new OpenFileDialog
             {
                 Title = "Restore Configuration",
-                Filter = "JSON configuration (*.json)|*.json",
+                Filter = "XML configuration (*.xml)|*.xml",
                 FilterIndex = 1,
-                DefaultExt = "json",
+                DefaultExt = "xml",
                 CheckFileExists = true,
                 CheckPathExists = true
             };
@@ -419,23 +419,23 @@ namespace CyteTo
                 ok && TryGetUsbWriteBenchmarkAverageSpeedBitsPerSecond(commandElement, out averageSpeedBitsPerSecond);
 
             int instantSpeedSampleCount;
-            double? benchmarkMaximumSpeed;
-            double? benchmarkMinimumSpeed;
+            int? cumulativeMaxDelayMs;
+            double? cumulativeAverageSpeedBitsPerSecond;
             if (ok)
             {
                 AddUsbWriteBenchmarkResult(
                     parsedMaxDelay ? maxDelayMilliseconds : null,
                     parsedAverageSpeed ? averageSpeedBitsPerSecond : null,
                     out instantSpeedSampleCount,
-                    out benchmarkMaximumSpeed,
-                    out benchmarkMinimumSpeed);
+                    out cumulativeMaxDelayMs,
+                    out cumulativeAverageSpeedBitsPerSecond);
             }
             else
             {
                 GetUsbWriteBenchmarkAccumulation(
                     out instantSpeedSampleCount,
-                    out benchmarkMaximumSpeed,
-                    out benchmarkMinimumSpeed);
+                    out cumulativeMaxDelayMs,
+                    out cumulativeAverageSpeedBitsPerSecond);
             }
 
             var stopRequested = IsUsbWriteBenchmarkStopRequested() || PanelStorage.IsBenchmarkStopPending();
@@ -452,16 +452,16 @@ namespace CyteTo
             var displayText = AppendUsbWriteBenchmarkAccumulationDisplay(
                 FormatUsbWriteBenchmarkDisplayText(status, commandElement),
                 instantSpeedSampleCount,
-                benchmarkMaximumSpeed,
-                benchmarkMinimumSpeed,
+                cumulativeMaxDelayMs,
+                cumulativeAverageSpeedBitsPerSecond,
                 repeatNext);
 
             UpdateUsbWriteBenchmarkDisplay(
                 displayText,
                 running,
-                benchmarkMaximumSpeed,
-                benchmarkMinimumSpeed,
-                forceResetHorizontalScale: false);
+                cumulativeMaxDelayMs,
+                cumulativeAverageSpeedBitsPerSecond,
+                resetBars: false);
 
             if (repeatNext)
             {

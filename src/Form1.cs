@@ -782,15 +782,16 @@ namespace CyteTo
 
         /// <summary>
         /// Returns early when the connection state, settings state and notice text all match the
-        /// last applied values, unless forced.
+        /// last applied values, unless forced or awaiting a configuration read, which also keeps an
+        /// unavailable selection in place.
         /// </summary>
-        private void UpdateNavigationConnectionState(bool force = false)
+        private void UpdateNavigationConnectionState(bool force = false, bool awaitingConfigRead = false)
         {
             if (!_navigationConnectionInitialized || IsDisposed) return;
             bool ready = IsSerialConnectionReady();
             bool settingsReady = SettingsAvailable;
             string availabilityText = SettingsUnavailableText;
-            if (!force && _navigationConnectionReady == ready &&
+            if (!force && !awaitingConfigRead && _navigationConnectionReady == ready &&
                 _navigationSettingsReady == settingsReady &&
                 _navigationAvailabilityText == availabilityText)
             {
@@ -848,7 +849,7 @@ namespace CyteTo
             {
                 RestoreLastNavigationPanel();
             }
-            else if (!NavigationNodeAvailable(treeView1.SelectedNode))
+            else if (!awaitingConfigRead && !NavigationNodeAvailable(treeView1.SelectedNode))
             {
                 treeView1.SelectedNode = null;
                 HideNavigationPanels();

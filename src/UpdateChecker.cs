@@ -21,7 +21,10 @@ namespace CyteTo
     // ------------------------------------------------------------
     public class UpdateChecker
     {
-        private static readonly string versionUrl = "https://downloads.example/files/50_PC_App/50_PC_Companion_version.txt";
+        // The appSettings entry UpdateVersionUrl in the program's .config file overrides the
+        // published address.
+        private static readonly string versionUrl = System.Configuration.ConfigurationManager.AppSettings["UpdateVersionUrl"]
+            ?? "https://downloads.example/files/50_PC_App/50_PC_Companion_version.txt";
 
         // ------------------------------------------------------------
         // CheckForUpdateAsync
