@@ -15,6 +15,17 @@ namespace CyteTo
         public uint g_limit_lateral_mg { get; set; }
         public uint g_limit_longitudinal_mg { get; set; }
         public uint speed_limit_kmh { get; set; }
+
+        // Values the DWO page edits and validates beside the ones above. The defaults pass
+        // Panel_DWO's validation, so a configuration without these keys still loads and writes.
+        public uint wiper_detection_interval_s { get; set; } = 60;
+        public float mount_angle_x_deg { get; set; }
+        public float mount_angle_y_deg { get; set; }
+        public float mount_angle_z_deg { get; set; }
+        public DwoOrientation orientation_longitudinal { get; set; } = DwoOrientation.PlusX;
+        public DwoOrientation orientation_lateral { get; set; } = DwoOrientation.PlusY;
+        public string pt100_sensor_id { get; set; } = "";
+        public string wiper_sensor_id { get; set; } = "";
     }
 
     /// <summary>
