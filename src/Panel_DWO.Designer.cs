@@ -317,8 +317,7 @@ namespace CyteTo
             // 
             // WiperInterval
             // 
-            this.WiperInterval.Maximum = new decimal(new int[] {3600, 0, 0, 0});
-            this.WiperInterval.Minimum = new decimal(new int[] {1, 0, 0, 0});
+            this.WiperInterval.Maximum = new decimal(new int[] {-1, 0, 0, 0});
             this.WiperInterval.Value = new decimal(new int[] {60, 0, 0, 0});
             this.WiperInterval.Location = new System.Drawing.Point(340, 90);
             this.WiperInterval.Name = "WiperInterval";

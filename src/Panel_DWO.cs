@@ -90,12 +90,9 @@ namespace CyteTo
                 GLimitLateral.Text = settings.g_limit_lateral_mg.ToString(CultureInfo.InvariantCulture);
                 GLimitLongitudinal.Text = settings.g_limit_longitudinal_mg.ToString(CultureInfo.InvariantCulture);
                 SpeedLimit.Text = settings.speed_limit_kmh.ToString(CultureInfo.InvariantCulture);
-                uint interval = settings.wiper_detection_interval_s;
-                if (interval >= WiperInterval.Minimum && interval <= WiperInterval.Maximum)
-                    WiperInterval.Value = interval;
-                // Also set as text, so an interval outside the selector's range is shown and the
-                // write rejects it instead of sending a clamped value.
-                WiperInterval.Text = interval.ToString(CultureInfo.CurrentCulture);
+                // The selector takes any uint, so a loaded interval outside 1..3600 is shown as it
+                // is and the write rejects it instead of sending a clamped value.
+                WiperInterval.Value = settings.wiper_detection_interval_s;
                 MountAngleX.Text = FormatAngleField(settings.mount_angle_x_deg);
                 MountAngleY.Text = FormatAngleField(settings.mount_angle_y_deg);
                 MountAngleZ.Text = FormatAngleField(settings.mount_angle_z_deg);
@@ -118,9 +115,8 @@ namespace CyteTo
             if (!TryReadLimit(GLimitLateral, out lateral) || !TryReadLimit(GLimitLongitudinal, out longitudinal)
                 || !TryReadLimit(SpeedLimit, out speed))
                 return false;
-            int wiperInterval;
-            if (!int.TryParse(WiperInterval.Text.Trim(), NumberStyles.Integer, CultureInfo.CurrentCulture, out wiperInterval)
-                || wiperInterval < 1 || wiperInterval > 3600)
+            decimal wiperInterval = WiperInterval.Value;
+            if (wiperInterval < 1 || wiperInterval > 3600)
                 return false;
             float x, y, z;
             if (!TryReadAngle(MountAngleX, out x) || !TryReadAngle(MountAngleY, out y) || !TryReadAngle(MountAngleZ, out z))
