@@ -23,6 +23,16 @@ namespace CyteTo
         private double _slope = 1.0;
         private bool _loadingYScale = true;
         private volatile bool _isChartSelected;
+        private volatile bool _isCalibrationSelected;
+        private volatile bool _useRawChartValues;
+        // IEC 60751 Callendar-Van Dusen coefficients for a PT100 (R0 = 100 ohm) and the ends of
+        // its table, -200 degC and 850 degC, at the 0.01 ohm the table lists.
+        private const double Pt100R0 = 100.0;
+        private const double CvdA = 3.9083e-3;
+        private const double CvdB = -5.775e-7;
+        private const double CvdC = -4.183e-12;
+        private const double MinimumResistanceOhms = 18.52;
+        private const double MaximumResistanceOhms = 390.48;
         private long? _lastSampleTimestampUs;
         private const int VisibleSamples = 400;
         private const int MaxSamples = 960;
@@ -52,11 +62,119 @@ namespace CyteTo
         private Label slopeLabel;
         private TextBox slope;
         private Label offsetLabel;
+        private CheckBox rawValues;
+        private Button storeCalibration;
+        private Label calibrationStatus;
+        private Label resistanceNowLabel;
+        private Label resistanceNow;
         public ComboBox PT100_store_format;
 
         /// <summary>True while the Chart tab is visible.</summary>
         [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public bool IsTemperatureChartActive { get { return Visible && _isChartSelected; } }
+
+        /// <summary>True while the Calibration tab is visible.</summary>
+        [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public bool IsCalibrationActive { get { return Visible && _isCalibrationSelected; } }
+
+        /// <summary>True when the chart plots the uncorrected resistance, converted locally.</summary>
+        [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public bool UseRawChartValues { get { return _useRawChartValues; } }
+
+        /// <summary>Carries the offset and slope the user asked to store in the logger.</summary>
+        public sealed class Pt100CalibrationStoreEventArgs : EventArgs
+        {
+            public Pt100CalibrationStoreEventArgs(double offset, double slope)
+            {
+                Offset = offset;
+                Slope = slope;
+            }
+
+            public double Offset { get; private set; }
+            public double Slope { get; private set; }
+        }
+
+        /// <summary>
+        /// Raised by the store button with valid values; the host answers with
+        /// CompleteCalibrationStore.
+        /// </summary>
+        public event EventHandler<Pt100CalibrationStoreEventArgs> CalibrationStoreRequested;
+
+        /// <summary>Ends a store request and shows its outcome.</summary>
+        public void CompleteCalibrationStore(bool success, string message = null)
+        {
+            storeCalibration.Enabled = true;
+            calibrationStatus.Text = message ?? (success ? "Calibration saved." : "Calibration could not be saved.");
+        }
+
+        private void StoreCalibrationClicked(object sender, EventArgs e)
+        {
+            double offsetValue, slopeValue;
+            if (!TryReadNumber(offset, out offsetValue) || !TryReadNumber(slope, out slopeValue))
+            {
+                double offsetMinimum, offsetMaximum, slopeMinimum, slopeMaximum;
+                GetNumberLimits(offset, out offsetMinimum, out offsetMaximum);
+                GetNumberLimits(slope, out slopeMinimum, out slopeMaximum);
+                calibrationStatus.Text = "Offset must be from " + offsetMinimum.ToString(CultureInfo.CurrentCulture) +
+                    " to " + offsetMaximum.ToString(CultureInfo.CurrentCulture) + ", slope from " +
+                    slopeMinimum.ToString(CultureInfo.CurrentCulture) + " to " + slopeMaximum.ToString(CultureInfo.CurrentCulture) + ".";
+                return;
+            }
+            // The busy state is set first, because the host may complete the request at once.
+            storeCalibration.Enabled = false;
+            calibrationStatus.Text = "Saving calibration...";
+            if (CalibrationStoreRequested != null)
+                CalibrationStoreRequested(this, new Pt100CalibrationStoreEventArgs(offsetValue, slopeValue));
+        }
+
+        /// <summary>
+        /// Shows a resistance reading on the Calibration tab. A null timestamp marks a value that
+        /// is not the raw reading.
+        /// </summary>
+        public void SetResistanceSample(double resistanceOhms, long? timestampUs)
+        {
+            if (IsDisposed || !IsHandleCreated || double.IsNaN(resistanceOhms) || double.IsInfinity(resistanceOhms))
+                return;
+
+            if (InvokeRequired)
+            {
+                BeginInvoke((Action)(() => SetResistanceSample(resistanceOhms, timestampUs)));
+                return;
+            }
+            if (!IsCalibrationActive)
+                return;
+
+            double temperatureC;
+            resistanceNow.Text = resistanceOhms.ToString("0.000") + " Ω" + (timestampUs.HasValue ? "" : " (not raw)") + " = " +
+                (TryConvertResistanceToTemperature(resistanceOhms, out temperatureC)
+                    ? temperatureC.ToString("0.00") + " °C" : "outside PT100 range");
+        }
+
+        /// <summary>
+        /// Converts a PT100 resistance to a temperature with the IEC 60751 Callendar-Van Dusen
+        /// equation; false for NaN, infinity or a resistance outside -200..850 degC.
+        /// </summary>
+        public static bool TryConvertResistanceToTemperature(double resistanceOhms, out double temperatureC)
+        {
+            temperatureC = double.NaN;
+            if (double.IsNaN(resistanceOhms) || resistanceOhms < MinimumResistanceOhms || resistanceOhms > MaximumResistanceOhms)
+                return false;
+            double ratio = resistanceOhms / Pt100R0;
+            // At and above 0 degC R = R0 (1 + A T + B T^2), solved directly.
+            double t = (-CvdA + Math.Sqrt(CvdA * CvdA - 4 * CvdB * (1 - ratio))) / (2 * CvdB);
+            // Below 0 degC the C (T - 100) T^3 term joins; Newton's method refines from there.
+            for (int i = 0; t < 0 && i < 20; i++)
+            {
+                double f = 1 + CvdA * t + CvdB * t * t + CvdC * (t - 100) * t * t * t - ratio;
+                double slopeDerivative = CvdA + 2 * CvdB * t + CvdC * (4 * t * t * t - 300 * t * t);
+                double step = f / slopeDerivative;
+                t -= step;
+                if (Math.Abs(step) < 1e-9) break;
+            }
+            // The table's ends are rounded to 0.01 ohm, so keep the result within them.
+            temperatureC = Math.Max(-200.0, Math.Min(850.0, t));
+            return true;
+        }
 
         /// <summary>Adds one temperature sample to the local chart.</summary>
         public void AddTemperatureSample(DateTime timestamp, long sampleTimestampUs, double temperatureC)
@@ -110,7 +228,16 @@ namespace CyteTo
         private void ChartSelectionChanged(object sender, EventArgs e)
         {
             _isChartSelected = ReferenceEquals(tabControl1.SelectedTab, tabPage2);
+            _isCalibrationSelected = ReferenceEquals(tabControl1.SelectedTab, tabPage3);
             if (_isChartSelected) ResetTemperatureChart();
+            if (_isCalibrationSelected) resistanceNow.Text = "n/a";
+        }
+
+        private void RawValuesChanged(object sender, EventArgs e)
+        {
+            // The series changes meaning, so it starts over.
+            _useRawChartValues = rawValues.Checked;
+            ResetTemperatureChart();
         }
 
         private void ChartVisibilityChanged(object sender, EventArgs e)
@@ -317,6 +444,11 @@ namespace CyteTo
             this.correctionFormulaLabel = new System.Windows.Forms.Label();
             this.PT100_store_format = new System.Windows.Forms.ComboBox();
             this.label11 = new System.Windows.Forms.Label();
+            this.rawValues = new System.Windows.Forms.CheckBox();
+            this.storeCalibration = new System.Windows.Forms.Button();
+            this.calibrationStatus = new System.Windows.Forms.Label();
+            this.resistanceNowLabel = new System.Windows.Forms.Label();
+            this.resistanceNow = new System.Windows.Forms.Label();
             ((System.ComponentModel.ISupportInitialize)(this.temperatureChart)).BeginInit();
             this.currentValuesPanel.SuspendLayout();
             this.tabControl1.SuspendLayout();
@@ -362,6 +494,7 @@ namespace CyteTo
             // 
             this.currentValuesPanel.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) | System.Windows.Forms.AnchorStyles.Left)));
             this.currentValuesPanel.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
+            this.currentValuesPanel.Controls.Add(this.rawValues);
             this.currentValuesPanel.Controls.Add(this.label1);
             this.currentValuesPanel.Controls.Add(this.yScale);
             this.currentValuesPanel.Controls.Add(this.temperatureLabel);
@@ -371,6 +504,17 @@ namespace CyteTo
             this.currentValuesPanel.Name = "currentValuesPanel";
             this.currentValuesPanel.Size = new System.Drawing.Size(79, 251);
             this.currentValuesPanel.TabIndex = 1;
+            // 
+            // rawValues
+            // 
+            this.rawValues.AutoSize = true;
+            this.rawValues.Location = new System.Drawing.Point(3, 185);
+            this.rawValues.Name = "rawValues";
+            this.rawValues.Size = new System.Drawing.Size(76, 17);
+            this.rawValues.TabIndex = 7;
+            this.rawValues.Text = "Raw values";
+            this.rawValues.UseVisualStyleBackColor = true;
+            this.rawValues.CheckedChanged += new System.EventHandler(this.RawValuesChanged);
             // 
             // label1
             // 
@@ -553,6 +697,10 @@ namespace CyteTo
             this.tabPage3.Controls.Add(this.slopeLabel);
             this.tabPage3.Controls.Add(this.slope);
             this.tabPage3.Controls.Add(this.offsetLabel);
+            this.tabPage3.Controls.Add(this.storeCalibration);
+            this.tabPage3.Controls.Add(this.calibrationStatus);
+            this.tabPage3.Controls.Add(this.resistanceNowLabel);
+            this.tabPage3.Controls.Add(this.resistanceNow);
             this.tabPage3.Location = new System.Drawing.Point(4, 22);
             this.tabPage3.Name = "tabPage3";
             this.tabPage3.Size = new System.Drawing.Size(411, 263);
@@ -601,6 +749,40 @@ namespace CyteTo
             this.correctionFormulaLabel.Size = new System.Drawing.Size(380, 26);
             this.correctionFormulaLabel.TabIndex = 13;
             this.correctionFormulaLabel.Text = "Corrected temperature = measured temperature × slope + offset";
+            // 
+            // storeCalibration
+            // 
+            this.storeCalibration.Location = new System.Drawing.Point(131, 102);
+            this.storeCalibration.Name = "storeCalibration";
+            this.storeCalibration.Size = new System.Drawing.Size(120, 23);
+            this.storeCalibration.TabIndex = 14;
+            this.storeCalibration.Text = "Store calibration";
+            this.storeCalibration.UseVisualStyleBackColor = true;
+            this.storeCalibration.Click += new System.EventHandler(this.StoreCalibrationClicked);
+            // 
+            // calibrationStatus
+            // 
+            this.calibrationStatus.Location = new System.Drawing.Point(9, 132);
+            this.calibrationStatus.Name = "calibrationStatus";
+            this.calibrationStatus.Size = new System.Drawing.Size(380, 26);
+            this.calibrationStatus.TabIndex = 15;
+            // 
+            // resistanceNowLabel
+            // 
+            this.resistanceNowLabel.AutoSize = true;
+            this.resistanceNowLabel.Location = new System.Drawing.Point(9, 166);
+            this.resistanceNowLabel.Name = "resistanceNowLabel";
+            this.resistanceNowLabel.Size = new System.Drawing.Size(80, 13);
+            this.resistanceNowLabel.TabIndex = 16;
+            this.resistanceNowLabel.Text = "Live resistance";
+            // 
+            // resistanceNow
+            // 
+            this.resistanceNow.Location = new System.Drawing.Point(131, 166);
+            this.resistanceNow.Name = "resistanceNow";
+            this.resistanceNow.Size = new System.Drawing.Size(258, 13);
+            this.resistanceNow.TabIndex = 17;
+            this.resistanceNow.Text = "n/a";
             // 
             // PT100_store_format
             // 
