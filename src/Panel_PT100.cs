@@ -166,8 +166,8 @@ namespace CyteTo
             for (int i = 0; t < 0 && i < 20; i++)
             {
                 double f = 1 + CvdA * t + CvdB * t * t + CvdC * (t - 100) * t * t * t - ratio;
-                double slopeDerivative = CvdA + 2 * CvdB * t + CvdC * (4 * t * t * t - 300 * t * t);
-                double step = f / slopeDerivative;
+                double derivative = CvdA + 2 * CvdB * t + CvdC * (4 * t * t * t - 300 * t * t);
+                double step = f / derivative;
                 t -= step;
                 if (Math.Abs(step) < 1e-9) break;
             }
