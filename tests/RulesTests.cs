@@ -2,6 +2,9 @@ using System.IO;
 using System.Text.Json;
 using Xunit;
 
+// Mono's Windows Forms is not thread-safe: tests that create controls must not run side by side.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace CyteTo.Tests
 {
     public class RulesTests
