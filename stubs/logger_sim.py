@@ -140,7 +140,8 @@ class Logger:
 
     def boot(self, reason, rst_line):
         """Boots the app in flash: boot log lines at once, the ready event 1.2 s later."""
-        self.chip, self.timers, self.rom, self.boot_reason = "booting", [], None, reason
+        self.chip, self.timers, self.rom, self.boot_reason, self.dwo = "booting", [], None, reason, None
+        self.ping_started = self.msc_started = None
         self.log("BOOT", "reason=%d" % reason)
         self.line("ets Jun  8 2016 00:22:57")
         self.line(rst_line)
@@ -398,15 +399,23 @@ class Logger:
         self.after(len(blocks) * each / 1000, finish)
 
     def dwo_start(self, name, value):
-        c, verify = self.config, value == "verify"
+        c, verify, duration = self.config, value == "verify", DWO_RUNS[name]
         if str(c.get("global_fn", "")).upper() != "DWO":
             return self.reply("cfgCmdAvi", name, "error", {"reason": "not_dwo"})
-        if self.dwo is not None:
+        if self.dwo is not None and "result" not in self.dwo:
             return self.reply("cfgCmdAvi", name, "error", {"reason": "calibration_busy"})
         if not on(c.get("imu_en")):
             return self.reply("cfgCmdAvi", name, "error", {"reason": "imu_unavailable"})
-        self.dwo = {"param": name, "start": time.monotonic(), "verify": verify}
-        self.reply("cfgCmdAvi", name, "started", {"elapsed_ms": 0, "duration_ms": DWO_RUNS[name], "verify_only": verify})
+        run = self.dwo = {"param": name, "start": time.monotonic(), "verify": verify}
+
+        def finish():       # the run ends and saves whether or not the PC polls
+            run["result"] = dict(MountResultX=MOUNT[0], MountResultY=MOUNT[1]) if name == "dwo_mount_xy" else \
+                dict(MountResultZ=MOUNT[2], OrientationLong=0, OrientationLat=2)
+            if not verify:
+                self.dwo_result = dict(self.dwo_result or {}, **run["result"])
+                self.save_state()
+        self.after(duration / 1000 + 1, finish)
+        self.reply("cfgCmdAvi", name, "started", {"elapsed_ms": 0, "duration_ms": duration, "verify_only": verify})
 
     def dwo_status(self, name):
         run = self.dwo
@@ -415,23 +424,14 @@ class Logger:
         duration, elapsed = DWO_RUNS[name], int((time.monotonic() - run["start"]) * 1000)
         reply = {"elapsed_ms": min(elapsed, duration), "duration_ms": duration, "verify_only": run["verify"]}
         if name == "dwo_mount_z_drive":
-            share = elapsed / duration
+            share = min(1.0, elapsed / duration)
             phase = 0 if share < 0.2 else 1 if share < 0.6 else 2
-            speed = 0.0 if phase == 0 else 40 * (share - 0.2) / 0.4 if phase == 1 else max(0.0, 40 * (1 - share) / 0.4)
+            speed = 0.0 if phase == 0 else 40 * (share - 0.2) / 0.4 if phase == 1 else 40 * (1 - share) / 0.4
             reply.update(drive_phase=phase, speed_kmh=round(speed, 1))
-        if elapsed < duration:
-            return self.reply("cfgCmdAvi", name, "progress", reply)
-        if elapsed < duration + 1000:
-            return self.reply("cfgCmdAvi", name, "saving", reply)
-        if name == "dwo_mount_xy":
-            reply.update(MountResultX=MOUNT[0], MountResultY=MOUNT[1])
+        if "result" in run:
+            self.reply("cfgCmdAvi", name, "ok", dict(reply, **run["result"]))
         else:
-            reply.update(MountResultZ=MOUNT[2], OrientationLong=0, OrientationLat=2)
-        self.dwo = None
-        if not run["verify"]:
-            self.dwo_result = dict(self.dwo_result or {}, **{k: v for k, v in reply.items() if k.startswith(("Mount", "Orient"))})
-            self.save_state()
-        self.reply("cfgCmdAvi", name, "ok", reply)
+            self.reply("cfgCmdAvi", name, "progress" if elapsed < duration else "saving", reply)
 
     # ---- main loop -----------------------------------------------------------------------
     def run(self):
