@@ -117,8 +117,9 @@ class Logger:
         if size > self.modem_pos:
             with open(path, "rb") as f:
                 f.seek(self.modem_pos)
-                data = self.modem_rest + f.read()
-            self.modem_pos = size
+                chunk = f.read()
+            self.modem_pos += len(chunk)
+            data = self.modem_rest + chunk
             *lines, self.modem_rest = data.split(b"\n")
             for raw in lines:
                 fields = dict(p.split("=", 1) for p in raw.decode("ascii", "replace").split() if "=" in p)
@@ -188,7 +189,10 @@ class Logger:
                 self.depth += 1 if ch == "{" else -1
                 if self.depth == 0:
                     text, self.text = "".join(self.text), []
-                    self.handle(text)
+                    try:
+                        self.handle(text)
+                    except Exception as error:      # a bad value must not stop the device
+                        self.log("ERROR", repr(error))
             if len(self.text) > 262144:
                 self.text, self.depth, self.in_str = [], 0, False
 
@@ -217,7 +221,7 @@ class Logger:
                 self.reply("cfgRebootAvi", "all", "ok")
                 self.log("REBOOT", "command")
                 self.chip, self.timers = "booting", []
-                self.after(1.0, lambda: self.boot(3, "rst:0xc (SW_CPU_RESET),boot:0x13 (SPI_FAST_FLASH_BOOT)"))
+                self.after(0.8, lambda: self.boot(3, "rst:0xc (SW_CPU_RESET),boot:0x13 (SPI_FAST_FLASH_BOOT)"))
 
     def write(self, body):
         if not isinstance(body, dict):
