@@ -64,6 +64,10 @@ namespace CyteTo
             this.label13 = new System.Windows.Forms.Label();
             this.SysS3AWS = new System.Windows.Forms.CheckBox();
             this.SysAWSS3 = new System.Windows.Forms.Label();
+            this.SysFTPServer = new System.Windows.Forms.CheckBox();
+            this.labelFtpServer = new System.Windows.Forms.Label();
+            this.SysMqttCora = new System.Windows.Forms.CheckBox();
+            this.labelMqttCora = new System.Windows.Forms.Label();
             this.tabProduct = new System.Windows.Forms.TabPage();
             this.tabSensorInternal = new System.Windows.Forms.TabPage();
             this.I2C_SC18IS606_status = new System.Windows.Forms.Label();
@@ -388,6 +392,10 @@ namespace CyteTo
             this.tabProtocols.Controls.Add(this.label13);
             this.tabProtocols.Controls.Add(this.SysS3AWS);
             this.tabProtocols.Controls.Add(this.SysAWSS3);
+            this.tabProtocols.Controls.Add(this.SysFTPServer);
+            this.tabProtocols.Controls.Add(this.labelFtpServer);
+            this.tabProtocols.Controls.Add(this.SysMqttCora);
+            this.tabProtocols.Controls.Add(this.labelMqttCora);
             this.tabProtocols.Location = new System.Drawing.Point(4, 22);
             this.tabProtocols.Name = "tabProtocols";
             this.tabProtocols.Padding = new System.Windows.Forms.Padding(3);
@@ -468,6 +476,42 @@ namespace CyteTo
             this.SysAWSS3.Size = new System.Drawing.Size(48, 13);
             this.SysAWSS3.TabIndex = 53;
             this.SysAWSS3.Text = "AWS S3";
+            // 
+            // SysFTPServer
+            // 
+            this.SysFTPServer.AutoSize = true;
+            this.SysFTPServer.Location = new System.Drawing.Point(300, 15);
+            this.SysFTPServer.Name = "SysFTPServer";
+            this.SysFTPServer.Size = new System.Drawing.Size(15, 14);
+            this.SysFTPServer.TabIndex = 60;
+            this.SysFTPServer.UseVisualStyleBackColor = true;
+            // 
+            // labelFtpServer
+            // 
+            this.labelFtpServer.AutoSize = true;
+            this.labelFtpServer.Location = new System.Drawing.Point(200, 15);
+            this.labelFtpServer.Name = "labelFtpServer";
+            this.labelFtpServer.Size = new System.Drawing.Size(58, 13);
+            this.labelFtpServer.TabIndex = 61;
+            this.labelFtpServer.Text = "FTP server";
+            // 
+            // SysMqttCora
+            // 
+            this.SysMqttCora.AutoSize = true;
+            this.SysMqttCora.Location = new System.Drawing.Point(300, 69);
+            this.SysMqttCora.Name = "SysMqttCora";
+            this.SysMqttCora.Size = new System.Drawing.Size(15, 14);
+            this.SysMqttCora.TabIndex = 62;
+            this.SysMqttCora.UseVisualStyleBackColor = true;
+            // 
+            // labelMqttCora
+            // 
+            this.labelMqttCora.AutoSize = true;
+            this.labelMqttCora.Location = new System.Drawing.Point(200, 69);
+            this.labelMqttCora.Name = "labelMqttCora";
+            this.labelMqttCora.Size = new System.Drawing.Size(75, 13);
+            this.labelMqttCora.TabIndex = 63;
+            this.labelMqttCora.Text = "MQTT (CORA)";
             // 
             // tabProduct
             // 
@@ -683,6 +727,10 @@ namespace CyteTo
         public System.Windows.Forms.Label label13;
         public System.Windows.Forms.CheckBox SysS3AWS;
         public System.Windows.Forms.Label SysAWSS3;
+        public System.Windows.Forms.CheckBox SysFTPServer;
+        private System.Windows.Forms.Label labelFtpServer;
+        public System.Windows.Forms.CheckBox SysMqttCora;
+        public System.Windows.Forms.Label labelMqttCora;
         public System.Windows.Forms.Label I2C_MAX31865_status;
         private System.Windows.Forms.Label label6;
         public System.Windows.Forms.ComboBox I2C_MAX31865;
