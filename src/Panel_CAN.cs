@@ -42,6 +42,12 @@ namespace CyteTo
             UpdateCan1ActiveState();
         }
 
+        public int Can2Protocol
+        {
+            get { return CAN_2_prot.SelectedIndex; }
+            set { CAN_2_prot.SelectedIndex = value; }
+        }
+
         public static bool TryGetCan2Speed(string text, out int speed)
         {
             speed = -1;

@@ -109,6 +109,44 @@ namespace CyteTo
             }
         }
 
+        public void SetPortTabsVisible(bool port1Enabled, bool port2Enabled)
+        {
+            bool hasPort1 = RS232_2_mode.TabPages.Contains(tabPage1);
+            bool hasPort2 = RS232_2_mode.TabPages.Contains(tabPage2);
+            if (hasPort1 == port1Enabled && hasPort2 == port2Enabled)
+            {
+                return;
+            }
+
+            TabPage previousTab = RS232_2_mode.SelectedTab;
+            RS232_2_mode.SuspendLayout();
+            try
+            {
+                RS232_2_mode.TabPages.Clear();
+                if (port1Enabled)
+                {
+                    RS232_2_mode.TabPages.Add(tabPage1);
+                }
+                if (port2Enabled)
+                {
+                    RS232_2_mode.TabPages.Add(tabPage2);
+                }
+
+                if (previousTab != null && RS232_2_mode.TabPages.Contains(previousTab))
+                {
+                    RS232_2_mode.SelectedTab = previousTab;
+                }
+                else if (RS232_2_mode.TabPages.Count > 0)
+                {
+                    RS232_2_mode.SelectedIndex = 0;
+                }
+            }
+            finally
+            {
+                RS232_2_mode.ResumeLayout();
+            }
+        }
+
         private void ConfigureProtocolBoxes()
         {
             ConfigureProtocolComboBox(RS232_1_prot);
