@@ -46,8 +46,16 @@ namespace CyteTo
             this.FTPtestup = new Button();
             this.tabPage2 = new TabPage();
             this.includedbg = new CheckBox();
+            this.FtpServerEnable = new CheckBox();
+            this.FtpServerPort = new TextBox();
+            this.FtpServerUser = new TextBox();
+            this.FtpServerPass = new TextBox();
+            this.label7 = new Label();
+            this.label8 = new Label();
+            this.label9 = new Label();
             this.tabControl1.SuspendLayout();
             this.tabPage1.SuspendLayout();
+            this.tabPage2.SuspendLayout();
             SuspendLayout();
             // 
             // label1
@@ -232,6 +240,13 @@ namespace CyteTo
             // 
             // tabPage2
             // 
+            this.tabPage2.Controls.Add(this.FtpServerEnable);
+            this.tabPage2.Controls.Add(this.label7);
+            this.tabPage2.Controls.Add(this.FtpServerPort);
+            this.tabPage2.Controls.Add(this.label8);
+            this.tabPage2.Controls.Add(this.FtpServerUser);
+            this.tabPage2.Controls.Add(this.label9);
+            this.tabPage2.Controls.Add(this.FtpServerPass);
             this.tabPage2.Location = new Point(4, 22);
             this.tabPage2.Name = "tabPage2";
             this.tabPage2.Padding = new Padding(3);
@@ -239,6 +254,67 @@ namespace CyteTo
             this.tabPage2.TabIndex = 1;
             this.tabPage2.Text = "Server settings";
             this.tabPage2.UseVisualStyleBackColor = true;
+            // 
+            // FtpServerEnable
+            // 
+            this.FtpServerEnable.AutoSize = true;
+            this.FtpServerEnable.Location = new Point(8, 12);
+            this.FtpServerEnable.Name = "FtpServerEnable";
+            this.FtpServerEnable.Size = new Size(112, 17);
+            this.FtpServerEnable.TabIndex = 0;
+            this.FtpServerEnable.Text = "Enable FTP server";
+            this.FtpServerEnable.UseVisualStyleBackColor = true;
+            this.FtpServerEnable.CheckedChanged += this.FtpServerEnable_CheckedChanged;
+            // 
+            // label7
+            // 
+            this.label7.AutoSize = true;
+            this.label7.Location = new Point(5, 45);
+            this.label7.Name = "label7";
+            this.label7.Size = new Size(26, 13);
+            this.label7.TabIndex = 1;
+            this.label7.Text = "Port";
+            // 
+            // FtpServerPort
+            // 
+            this.FtpServerPort.Location = new Point(85, 42);
+            this.FtpServerPort.Name = "FtpServerPort";
+            this.FtpServerPort.Size = new Size(59, 20);
+            this.FtpServerPort.TabIndex = 2;
+            this.FtpServerPort.Text = "21";
+            // 
+            // label8
+            // 
+            this.label8.AutoSize = true;
+            this.label8.Location = new Point(5, 76);
+            this.label8.Name = "label8";
+            this.label8.Size = new Size(29, 13);
+            this.label8.TabIndex = 3;
+            this.label8.Text = "User";
+            // 
+            // FtpServerUser
+            // 
+            this.FtpServerUser.Location = new Point(85, 73);
+            this.FtpServerUser.Name = "FtpServerUser";
+            this.FtpServerUser.Size = new Size(310, 20);
+            this.FtpServerUser.TabIndex = 4;
+            // 
+            // label9
+            // 
+            this.label9.AutoSize = true;
+            this.label9.Location = new Point(5, 108);
+            this.label9.Name = "label9";
+            this.label9.Size = new Size(54, 13);
+            this.label9.TabIndex = 5;
+            this.label9.Text = "Passcode";
+            // 
+            // FtpServerPass
+            // 
+            this.FtpServerPass.Location = new Point(85, 105);
+            this.FtpServerPass.Name = "FtpServerPass";
+            this.FtpServerPass.PasswordChar = '*';
+            this.FtpServerPass.Size = new Size(203, 20);
+            this.FtpServerPass.TabIndex = 6;
             // 
             // includedbg
             // 
@@ -261,6 +337,8 @@ namespace CyteTo
             this.tabControl1.ResumeLayout(false);
             this.tabPage1.ResumeLayout(false);
             this.tabPage1.PerformLayout();
+            this.tabPage2.ResumeLayout(false);
+            this.tabPage2.PerformLayout();
             ResumeLayout(false);
             PerformLayout();
         }
