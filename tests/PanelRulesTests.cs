@@ -2,6 +2,9 @@ using System.Linq;
 using System.Windows.Forms;
 using Xunit;
 
+// Mono's Windows Forms is not thread-safe: test classes that create controls must not run at once.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace CyteTo.Tests
 {
     public class PanelRulesTests
@@ -44,6 +47,24 @@ namespace CyteTo.Tests
                     Assert.Equal(new[] { c.first }, PageTexts(tabs));
                     Assert.Equal(c.first, tabs.SelectedTab.Text);
                 }
+            }
+        }
+
+        [Fact]
+        public void ButtonActionRoundTripsKnownAndUnknownTokens()
+        {
+            using (var ui = new Panel_UI())
+            {
+                Assert.Equal("none", ui.ButtonAction);
+                ui.SetButtonAction("log_marker");
+                Assert.Equal("log_marker", ui.ButtonAction);
+                int count = ui.KeyAction.Items.Count;
+                ui.SetButtonAction("none");
+                Assert.Equal("none", ui.ButtonAction);
+                ui.SetButtonAction("log_marker");
+                Assert.Equal(count, ui.KeyAction.Items.Count);
+                ui.KeyAction.SelectedIndex = 0;
+                Assert.Equal("none", ui.ButtonAction);
             }
         }
 
