@@ -9,12 +9,12 @@ namespace CyteTo.Tests
 {
     public class PanelRulesTests
     {
-        private static TabControl FindTabs(Control parent)
+        private static T Find<T>(Control parent) where T : Control
         {
             foreach (Control child in parent.Controls)
             {
-                if (child is TabControl tabs) return tabs;
-                var nested = FindTabs(child);
+                if (child is T found) return found;
+                var nested = Find<T>(child);
                 if (nested != null) return nested;
             }
             return null;
@@ -36,7 +36,7 @@ namespace CyteTo.Tests
                 };
                 foreach (var c in cases)
                 {
-                    var tabs = FindTabs(c.panel);
+                    var tabs = Find<TabControl>(c.panel);
                     tabs.SelectedIndex = 1;
                     c.set(false, true);
                     Assert.Equal(new[] { c.second }, PageTexts(tabs));
@@ -65,6 +65,19 @@ namespace CyteTo.Tests
                 Assert.Equal(count, ui.KeyAction.Items.Count);
                 ui.KeyAction.SelectedIndex = 0;
                 Assert.Equal("none", ui.ButtonAction);
+            }
+        }
+
+        [Fact]
+        public void RawInputSendsTypedTextUnchanged()
+        {
+            using (var raw = new Panel_UserRawInput())
+            {
+                string sent = null;
+                raw.RawTextSendRequested += (sender, text) => sent = text;
+                Find<ComboBox>(raw).Text = " {\"cfgReadAvi\":{\"param\":\"wifiinfo\"}}";
+                Find<Button>(raw).PerformClick();
+                Assert.Equal(" {\"cfgReadAvi\":{\"param\":\"wifiinfo\"}}", sent);
             }
         }
 
