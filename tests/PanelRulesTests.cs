@@ -81,6 +81,38 @@ namespace CyteTo.Tests
             }
         }
 
+        private static System.Collections.Generic.IEnumerable<Control> All(Control parent) =>
+            parent.Controls.Cast<Control>().SelectMany(child => new[] { child }.Concat(All(child)));
+
+        [Fact]
+        public void NetworkPanelFollowsTabsPingStateAndTracksOnlyConfigTextBoxes()
+        {
+            using (var network = new Panel_Network())
+            {
+                network.CreateControl();
+                var tabs = Find<TabControl>(network);
+                tabs.SelectedIndex = 2;
+                Assert.True(network.IsWiFiInfoTabActive());
+                Assert.False(network.IsIpSettingsTabActive());
+                tabs.SelectedIndex = 1;
+                Assert.True(network.IsIpSettingsTabActive());
+                Assert.False(network.IsWiFiInfoTabActive());
+
+                int requests = 0;
+                network.PingTestRequested += delegate { requests++; };
+                var ping = All(network).OfType<Button>().Single();
+                ping.PerformClick();
+                Assert.Equal(1, requests);
+                Assert.False(ping.Enabled);
+                network.SetPingTestStatus("failed");
+                Assert.True(ping.Enabled);
+
+                network.SetWiFiInfo("Connected", "a4:2b:b0:12:34:56", "-61", "6");
+                var editable = All(network).OfType<TextBox>().Where(box => !box.ReadOnly).Select(box => box.Name).OrderBy(name => name, System.StringComparer.Ordinal);
+                Assert.Equal(new[] { "StaticIPAdress", "StaticIPDNS", "StaticIPGW", "StaticIPMask", "WiFiSSID", "WiFipass" }, editable);
+            }
+        }
+
         [Fact]
         public void SftpServerSettingsNeedPortAndCredentialsWhenEnabled()
         {
