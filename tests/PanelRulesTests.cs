@@ -1,0 +1,139 @@
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+// Mono's Windows Forms is not thread-safe: test classes that create controls must not run at once.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace CyteTo.Tests
+{
+    public class PanelRulesTests
+    {
+        private static T Find<T>(Control parent) where T : Control
+        {
+            foreach (Control child in parent.Controls)
+            {
+                if (child is T found) return found;
+                var nested = Find<T>(child);
+                if (nested != null) return nested;
+            }
+            return null;
+        }
+
+        private static string[] PageTexts(TabControl tabs) =>
+            tabs.TabPages.Cast<TabPage>().Select(page => page.Text).ToArray();
+
+        [Fact]
+        public void TabVisibilityKeepsEnabledPagesAndSelection()
+        {
+            using (var rs232 = new Panel_RS232())
+            using (var sftp = new Panel_SFTP())
+            {
+                var cases = new (Control panel, System.Action<bool, bool> set, string first, string second)[]
+                {
+                    (rs232, rs232.SetPortTabsVisible, "RS232 - 1", "RS232 - 2"),
+                    (sftp, sftp.SetProtocolTabVisibility, "Client settings", "Server settings"),
+                };
+                foreach (var c in cases)
+                {
+                    var tabs = Find<TabControl>(c.panel);
+                    tabs.SelectedIndex = 1;
+                    c.set(false, true);
+                    Assert.Equal(new[] { c.second }, PageTexts(tabs));
+                    c.set(true, true);
+                    Assert.Equal(new[] { c.first, c.second }, PageTexts(tabs));
+                    Assert.Equal(c.second, tabs.SelectedTab.Text);
+                    c.set(true, false);
+                    Assert.Equal(new[] { c.first }, PageTexts(tabs));
+                    Assert.Equal(c.first, tabs.SelectedTab.Text);
+                }
+            }
+        }
+
+        [Fact]
+        public void ButtonActionRoundTripsKnownAndUnknownTokens()
+        {
+            using (var ui = new Panel_UI())
+            {
+                Assert.Equal("none", ui.ButtonAction);
+                ui.SetButtonAction("log_marker");
+                Assert.Equal("log_marker", ui.ButtonAction);
+                int count = ui.KeyAction.Items.Count;
+                ui.SetButtonAction("none");
+                Assert.Equal("none", ui.ButtonAction);
+                ui.SetButtonAction("log_marker");
+                Assert.Equal(count, ui.KeyAction.Items.Count);
+                ui.KeyAction.SelectedIndex = 0;
+                Assert.Equal("none", ui.ButtonAction);
+            }
+        }
+
+        [Fact]
+        public void RawInputSendsTypedTextUnchanged()
+        {
+            using (var raw = new Panel_UserRawInput())
+            {
+                string sent = null;
+                raw.RawTextSendRequested += (sender, text) => sent = text;
+                Find<ComboBox>(raw).Text = " {\"cfgReadAvi\":{\"param\":\"wifiinfo\"}}";
+                Find<Button>(raw).PerformClick();
+                Assert.Equal(" {\"cfgReadAvi\":{\"param\":\"wifiinfo\"}}", sent);
+            }
+        }
+
+        private static System.Collections.Generic.IEnumerable<Control> All(Control parent) =>
+            parent.Controls.Cast<Control>().SelectMany(child => new[] { child }.Concat(All(child)));
+
+        [Fact]
+        public void NetworkPanelFollowsTabsPingStateAndTracksOnlyConfigTextBoxes()
+        {
+            using (var network = new Panel_Network())
+            {
+                network.CreateControl();
+                var tabs = Find<TabControl>(network);
+                tabs.SelectedIndex = 2;
+                Assert.True(network.IsWiFiInfoTabActive());
+                Assert.False(network.IsIpSettingsTabActive());
+                tabs.SelectedIndex = 1;
+                Assert.True(network.IsIpSettingsTabActive());
+                Assert.False(network.IsWiFiInfoTabActive());
+
+                int requests = 0;
+                network.PingTestRequested += delegate { requests++; };
+                var ping = All(network).OfType<Button>().Single();
+                ping.PerformClick();
+                Assert.Equal(1, requests);
+                Assert.False(ping.Enabled);
+                network.SetPingTestStatus("failed");
+                Assert.True(ping.Enabled);
+
+                network.SetWiFiInfo("Connected", "a4:2b:b0:12:34:56", "-61", "6");
+                var editable = All(network).OfType<TextBox>().Where(box => !box.ReadOnly).Select(box => box.Name).OrderBy(name => name, System.StringComparer.Ordinal);
+                Assert.Equal(new[] { "StaticIPAdress", "StaticIPDNS", "StaticIPGW", "StaticIPMask", "WiFiSSID", "WiFipass" }, editable);
+            }
+        }
+
+        [Fact]
+        public void SftpServerSettingsNeedPortAndCredentialsWhenEnabled()
+        {
+            using (var sftp = new Panel_SFTP())
+            {
+                Assert.True(sftp.ValidateServerSettings());
+                sftp.ServerPort = 0;
+                Assert.False(sftp.ValidateServerSettings());
+                sftp.ServerPort = 65536;
+                Assert.False(sftp.ValidateServerSettings());
+                sftp.ServerPort = 65535;
+                sftp.ServerEnabled = true;
+                sftp.ServerPassword = "secret";
+                Assert.False(sftp.ValidateServerSettings());
+                sftp.ServerUser = new string('\u00e4', 32);
+                Assert.False(sftp.ValidateServerSettings());
+                sftp.ServerUser = new string('u', 63);
+                Assert.True(sftp.ValidateServerSettings());
+                sftp.ServerPassword = "";
+                Assert.False(sftp.ValidateServerSettings());
+            }
+        }
+    }
+}
