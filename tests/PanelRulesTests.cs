@@ -2,9 +2,6 @@ using System.Linq;
 using System.Windows.Forms;
 using Xunit;
 
-// Mono's Windows Forms is not thread-safe: test classes that create controls must not run at once.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace CyteTo.Tests
 {
     public class PanelRulesTests
