@@ -39,20 +39,15 @@ if [ -n "$update" ]; then
     pids+=($!)
 fi
 python3 - "$exe.config" "http://127.0.0.1:$port/version.txt" <<'EOF'
-import os, sys, xml.etree.ElementTree as ET
+import re, sys
 path, url = sys.argv[1:]
-if os.path.exists(path):
-    tree = ET.parse(path, ET.XMLParser(target=ET.TreeBuilder(insert_comments=True)))
+text = open(path, encoding="utf-8").read()
+entry = '<add key="UpdateVersionUrl" value="%s" />' % url
+if 'key="UpdateVersionUrl"' in text:
+    text = re.sub(r'<add key="UpdateVersionUrl"[^>]*/>', entry, text)
 else:
-    tree = ET.ElementTree(ET.Element("configuration"))
-settings = tree.getroot().find("appSettings")
-if settings is None:
-    settings = ET.SubElement(tree.getroot(), "appSettings")
-entry = settings.find("add[@key='UpdateVersionUrl']")
-if entry is None:
-    entry = ET.SubElement(settings, "add", key="UpdateVersionUrl")
-entry.set("value", url)
-tree.write(path, encoding="utf-8", xml_declaration=True)
+    text = text.replace("<appSettings>", "<appSettings>\n    " + entry, 1)
+open(path, "w", encoding="utf-8").write(text)
 EOF
 
 echo "start.sh: simulated logger on /dev/ttyUSB$n, logs in $run"
