@@ -20,7 +20,6 @@ namespace CyteTo
         private static readonly Regex FwPattern = new Regex(@"FW\D{0,6}(\d+(?:\.\d+){1,3})");
 
         private string _serialPortNumber = "COM0";
-        private bool _masterMode;
         /// <summary>True from the start click until the task has handed the port back.</summary>
         private volatile bool _busy;
 
@@ -46,10 +45,9 @@ namespace CyteTo
             InitializeComponent();
         }
 
-        /// <summary>Master mode lets the file dialog offer any file, not only .bin images.</summary>
+        /// <summary>Master mode changes nothing on this page: the update is the same in both modes.</summary>
         public void SetMasterMode(bool enabled)
         {
-            _masterMode = enabled;
         }
 
         /// <summary>May be called from any thread; never touches a running update.</summary>
@@ -113,7 +111,7 @@ namespace CyteTo
 
         private void BrowseButton_Click(object sender, EventArgs e)
         {
-            openFirmwareDialog.Filter = "Firmware image (*.bin)|*.bin" + (_masterMode ? "|All files (*.*)|*.*" : "");
+            openFirmwareDialog.Filter = "Firmware image (*.bin)|*.bin";
             if (openFirmwareDialog.ShowDialog(this) != DialogResult.OK) return;
             FirmwareFile.Text = openFirmwareDialog.FileName;
             UpdateStatus.Text = "";
