@@ -68,6 +68,9 @@ namespace ESP32SerialUpload
                 port.RtsEnable = true;
                 Thread.Sleep(100);
                 port.RtsEnable = false;
+                // The chip samples IO0 while EN rises: the port is kept until then, so the
+                // program's reopen (DTR set before RTS) cannot start the bootloader again.
+                Thread.Sleep(100);
             }
         }
 

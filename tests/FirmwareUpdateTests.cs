@@ -9,7 +9,7 @@ namespace CyteTo.Tests
     public class FirmwareUpdateTests
     {
         /// <summary>An app image with the given segments, its checksum byte and no SHA-256.</summary>
-        private static byte[] Image(params byte[][] segments)
+        internal static byte[] Image(params byte[][] segments)
         {
             var image = new List<byte> { 0xE9, (byte)segments.Length };
             image.AddRange(new byte[22]);
