@@ -22,11 +22,12 @@ namespace CyteTo
             => ExecuteFileRequest(ftpServer, user, password, fileName, WebRequestMethods.Ftp.DeleteFile);
 
         /// <summary>
-        /// Existence is tested with a SIZE request: a file the server can size counts as present,
-        /// and a refusal raises WebException, which yields false.
+        /// Existence is tested with an MDTM request: a file the server can date counts as present,
+        /// and a refusal raises WebException, which yields false. (SIZE is sent without TYPE I,
+        /// and many servers refuse it in ASCII mode.)
         /// </summary>
         public static bool FileExists(string ftpServer, string user, string password, string fileName)
-            => ExecuteFileRequest(ftpServer, user, password, fileName, WebRequestMethods.Ftp.GetFileSize);
+            => ExecuteFileRequest(ftpServer, user, password, fileName, WebRequestMethods.Ftp.GetDateTimestamp);
 
         private static bool ExecuteFileRequest(string ftpServer, string user, string password,
             string fileName, string method)
