@@ -474,6 +474,7 @@ namespace CyteTo
             // tabControl1
             tabControl1.Controls.Add(FileStorage);
             tabControl1.Controls.Add(USBmemory);
+            tabControl1.Controls.Add(Benchmark);
             tabControl1.Controls.Add(tabPage1);
             tabControl1.Location = new Point(14, 33);
             tabControl1.Name = "tabControl1";
@@ -737,6 +738,7 @@ namespace CyteTo
             RepeatTest.TabIndex = 53;
             RepeatTest.Text = "Repeat (cumulate)";
             RepeatTest.UseVisualStyleBackColor = true;
+            RepeatTest.CheckedChanged += RepeatTest_CheckedChanged;
 
             // label7
             label7.AutoSize = true;
