@@ -318,7 +318,7 @@ class Logger:
             sinks = sum(on(c.get(k)) for k in ("log_usb_serial_en", "log_file_storage_en", "log_wifi_en", "can_int_en", "can_ext_en"))
             ok({"maxUsedBuffers": int(2 + 3 * sinks + 4 * abs(math.sin(t / 45))), "totalBuffers": 64})
         elif param == "can1lossinfo":
-            ok({"v": [int(t // 300), 0, 0, 0] if on(c.get("can_int_en")) else [0, 0, 0, 0]})
+            ok({"v": [int(t // 2), 0, 0, 0] if on(c.get("can_int_en")) else [0, 0, 0, 0]})
         elif param == "devicetime":
             clock = time.time() + self.clock_offset
             ok({"utc": time.strftime("%Y-%m-%d %H:%M:%S", time.gmtime(clock)), "sok": on(c.get("time_sntp_en")) and self.online(),
