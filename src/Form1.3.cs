@@ -145,6 +145,8 @@ namespace CyteTo
             PanelNetwork = new Panel_Network();
             InitializePanel(PanelNetwork);
             PanelNetwork.PingTestRequested += PanelNetwork_PingTestRequested;
+            PanelNetwork.WifiPower.SelectedIndexChanged += TextBox_TextChanged;
+            PanelNetwork.WiFiencrypt.SelectedIndexChanged += TextBox_TextChanged;
             PanelAWSS3 = new Panel_AWSS3();
             InitializePanel(PanelAWSS3);
             PanelMQTT = new Panel_MQTT();
@@ -238,6 +240,7 @@ namespace CyteTo
             InitializePanel(PanelUI);
             PanelUI.BuzzerAction.SelectedIndexChanged += TextBox_TextChanged;
             PanelUI.KeyAction.SelectedIndexChanged += TextBox_TextChanged;
+            PanelUI.LEDsignal.SelectedIndexChanged += TextBox_TextChanged;
             PanelUI.BuzzerTestRequested += delegate
             {
                 SendJsonCommand("{\"cfgCmdAvi\":{\"buzzer_test\":true}}");
