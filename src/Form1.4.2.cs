@@ -730,6 +730,12 @@ namespace CyteTo
                 return false;
             }
 
+            if (string.Equals(typeName, "Object", StringComparison.OrdinalIgnoreCase) ||
+                string.Equals(typeName, "Array", StringComparison.OrdinalIgnoreCase))
+            {
+                return JsonDocument.Parse(text).RootElement.Clone();
+            }
+
             if (string.Equals(typeName, "Null", StringComparison.OrdinalIgnoreCase) ||
                 string.Equals(typeName, "Undefined", StringComparison.OrdinalIgnoreCase))
             {
