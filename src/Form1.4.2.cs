@@ -79,8 +79,10 @@ namespace CyteTo
                 return;
             }
 
+            // A reply that has begun to arrive is not requested again until it is overdue.
             if (_configReadPending &&
-                nowUtc - _lastConfigReadRequestUtc < _configReadRetryInterval)
+                (nowUtc - _lastConfigReadRequestUtc < _configReadRetryInterval ||
+                 _lastConfigReadProgressUtc > _lastConfigReadRequestUtc && nowUtc - _lastConfigReadProgressUtc < _configReadReplyTimeout))
             {
                 return;
             }
