@@ -96,7 +96,8 @@ namespace CyteTo
         {
             var counterGroup = new GroupBox
             {
-                Location = new System.Drawing.Point(232, 5),
+                // Beside the left column as InitializeComponent scaled it to the font.
+                Location = new System.Drawing.Point(CAN_1_prot.Right + 7, 5),
                 Name = "CAN1_LossCounters",
                 Size = new System.Drawing.Size(166, 154),
                 TabStop = false,
