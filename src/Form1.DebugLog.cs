@@ -19,6 +19,7 @@ namespace CyteTo
         /// other threads both update.
         /// </summary>
         private readonly object _espLogReferenceSync = new object();
+        private long _espLogLastTickMs = -1;
 
         private static string StripAnsiEscapeSequences(string text)
         {
@@ -39,11 +40,12 @@ namespace CyteTo
             DateTime time;
             lock (_espLogReferenceSync)
             {
-                if (_espLogReferenceTickMs < 0 || uptimeMs < _espLogReferenceTickMs)
+                if (_espLogReferenceTickMs < 0 || uptimeMs < _espLogLastTickMs)
                 {
                     _espLogReferenceLocal = DateTime.Now;
                     _espLogReferenceTickMs = uptimeMs;
                 }
+                _espLogLastTickMs = uptimeMs;
                 time = _espLogReferenceLocal.AddMilliseconds(uptimeMs - _espLogReferenceTickMs);
             }
             return time.ToString("HH:mm:ss.fff", CultureInfo.InvariantCulture) + " " + match.Groups[1].Value + " " + match.Groups[3].Value;
