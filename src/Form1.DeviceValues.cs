@@ -23,7 +23,7 @@ namespace CyteTo
         /// Accepts a JSON number or a string holding one (invariant culture); NaN and infinities
         /// are refused.
         /// </summary>
-        private static bool TryConvertJsonValueToDouble(JsonElement value, out double result)
+        internal static bool TryConvertJsonValueToDouble(JsonElement value, out double result)
         {
             result = 0;
             bool parsed = value.ValueKind == JsonValueKind.Number
@@ -40,7 +40,7 @@ namespace CyteTo
         /// Parses a version, with an optional "v" or "FW" prefix, and pads a missing build or
         /// revision with 0 as FirmwareCompatibilityProfile.Find does, so "2.1" equals "2.1.0".
         /// </summary>
-        private static bool TryParseComparableVersion(string text, out Version version)
+        internal static bool TryParseComparableVersion(string text, out Version version)
         {
             version = null;
             string trimmed = (text ?? string.Empty).Trim();
