@@ -30,12 +30,13 @@ namespace CyteTo.Tests
         {
             var output = _logger.Named<RichTextBox>("DebugOutput");
             var started = new Regex(@"(\d\d:\d\d:\d\d\.\d{3}) I app_main: logger firmware 2\.2\.0 started");
-            int boots = _logger.Log("BOOT").Length, shown = _logger.Ui(() => started.Matches(output.Text).Count);
+            int boots = _logger.Log("BOOT").Length;
+            _logger.Click(_logger.Named<Button>("ClearLog"));
             reset();
-            _logger.WaitUntil(() => _logger.Log("BOOT").Length > boots && started.Matches(output.Text).Count > shown, 20, "the boot in the debug log");
+            _logger.WaitUntil(() => _logger.Log("BOOT").Length > boots && started.IsMatch(output.Text), 20, "the boot in the debug log");
             Assert.Equal("reason=" + bootReason, _logger.Log("BOOT").Last());
             DateTime now = DateTime.Now;
-            string time = _logger.Ui(() => started.Matches(output.Text).Cast<Match>().Last().Groups[1].Value);
+            string time = _logger.Ui(() => started.Match(output.Text).Groups[1].Value);
             TimeSpan late = now.TimeOfDay - DateTime.ParseExact(time, "HH:mm:ss.fff", CultureInfo.InvariantCulture).TimeOfDay;
             Assert.True(Math.Abs(late.TotalSeconds) < 5, "shown at " + time + ", now " + now.ToString("HH:mm:ss.fff"));
             _logger.WaitConnected();

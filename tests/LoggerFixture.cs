@@ -29,7 +29,12 @@ namespace CyteTo.Tests
             var created = new ManualResetEventSlim();
             var thread = new Thread(() =>
             {
+                // Mono's WindowsFormsSynchronizationContext posts through one control made on the
+                // first thread that made any control (maybe a unit test's, with no message loop),
+                // so the program's awaits on this thread would never resume: they go to the form.
+                WindowsFormsSynchronizationContext.AutoInstall = false;
                 Form = new Form1();
+                SynchronizationContext.SetSynchronizationContext(new FormContext(Form));
                 Form.Shown += delegate { created.Set(); };
                 Application.Run(Form);
             }) { IsBackground = true };
@@ -137,6 +142,15 @@ namespace CyteTo.Tests
         public string[] Log(string kind) => File.ReadAllLines(LogPath)
             .Select(line => line.Split(new[] { ' ' }, 3)).Where(parts => parts.Length >= 2 && parts[1] == kind)
             .Select(parts => parts.Length > 2 ? parts[2] : "").ToArray();
+
+        private sealed class FormContext : SynchronizationContext
+        {
+            private readonly Control _form;
+            public FormContext(Control form) { _form = form; }
+            public override void Post(SendOrPostCallback callback, object state) => _form.BeginInvoke(callback, state);
+            public override void Send(SendOrPostCallback callback, object state) => _form.Invoke(callback, state);
+            public override SynchronizationContext CreateCopy() => this;
+        }
 
         public void Dispose()
         {
