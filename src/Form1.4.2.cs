@@ -79,8 +79,10 @@ namespace CyteTo
                 return;
             }
 
+            // A reply that has begun to arrive is not requested again until it is overdue.
             if (_configReadPending &&
-                nowUtc - _lastConfigReadRequestUtc < _configReadRetryInterval)
+                (nowUtc - _lastConfigReadRequestUtc < _configReadRetryInterval ||
+                 _lastConfigReadProgressUtc > _lastConfigReadRequestUtc && nowUtc - _lastConfigReadProgressUtc < _configReadReplyTimeout))
             {
                 return;
             }
@@ -728,6 +730,12 @@ namespace CyteTo
             if (string.Equals(typeName, "False", StringComparison.OrdinalIgnoreCase))
             {
                 return false;
+            }
+
+            if (string.Equals(typeName, "Object", StringComparison.OrdinalIgnoreCase) ||
+                string.Equals(typeName, "Array", StringComparison.OrdinalIgnoreCase))
+            {
+                return JsonDocument.Parse(text).RootElement.Clone();
             }
 
             if (string.Equals(typeName, "Null", StringComparison.OrdinalIgnoreCase) ||
