@@ -290,7 +290,7 @@ class Logger:
             axes = []
             for k, a in enumerate("xyz"):
                 raw = (g[k] + 0.01 * math.sin(7 * t + k)) * lsb + IMU_BIAS[k]
-                axes.append(int(round((raw - self.num("imu_acc_offset_" + a)) * self.num("imu_acc_gain_" + a, 1.0))))
+                axes.append(int(round(raw)))    # raw counts: the PC applies the stored offset and gain
             ok({"x": axes[0], "y": axes[1], "z": axes[2], "temp_c": round(31.5 + 0.5 * math.sin(t / 60), 2),
                 "wake": on(c.get("imu_en"))})
         elif param == "systemstatus":
