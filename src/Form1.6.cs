@@ -141,10 +141,12 @@ namespace CyteTo
                         // reboot only if the flag is set again.
                         _RebootLorsatec = false;
                     }
-                    else if (!ConfigReadisValid)
+                    else if (!ConfigReadisValid && !_dwoMaintenanceResetPending)
                     {
                         // Called on every pass until ConfigReadisValid becomes true. How often a
                         // request actually goes out is decided inside TryRequestFullConfigRead.
+                        // A DWO defaults reset is left to finish first: the read's buffer
+                        // discards would drop its confirmation.
                         TryRequestFullConfigRead();
                     }
 
