@@ -119,6 +119,7 @@ namespace CyteTo
                 SafeInvoke(PanelHWModules.I2C_MAX31865, () => PanelHWModules.I2C_MAX31865.Text = "OFF");
                 SafeInvoke(PanelHWModules.I2C_SC18IS606, () => PanelHWModules.I2C_SC18IS606.Text = "DETECT");
                 _can1TerminationUserEdited = false;
+                _can1BitrateUserEdited = false;
                 _can1FilterUserEdited = false;
                 _can1StorageFormatUserEdited = false;
                 _loadedCanInternalTermination = false;
