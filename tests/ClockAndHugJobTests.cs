@@ -76,6 +76,7 @@ namespace CyteTo.Tests
                 _logger.Open("General Setup");
                 _logger.Ui(() => device.globalfct.Text = "HUG 5.0");
                 _logger.Open("HUG");
+                _logger.Ui(() => hug.ApplyConfiguration(new HugSettings()));
                 fill("Fleet", "ENGINE", "HUGLOG", "250.000", "OFF");
                 _logger.Ui(() => hug.SaveConfigurationFile(file));
                 using (var saved = JsonDocument.Parse(File.ReadAllText(file)))

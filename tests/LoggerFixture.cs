@@ -107,7 +107,12 @@ namespace CyteTo.Tests
             });
         }
 
-        public void Click(Button button) => Ui(() => button.PerformClick());
+        /// <summary>Clicks the button once it can be clicked, as a user waits for it.</summary>
+        public void Click(Button button)
+        {
+            WaitUntil(() => button.Enabled, 20, button.Name + " to be enabled");
+            Ui(() => button.PerformClick());
+        }
 
         /// <summary>
         /// Waits for a message box (or any other modal window), answers it and returns its text.
@@ -126,7 +131,11 @@ namespace CyteTo.Tests
             });
         }
 
-        public void BeginClick(Button button) => Form.BeginInvoke(new Action(() => button.PerformClick()));
+        public void BeginClick(Button button)
+        {
+            WaitUntil(() => button.Enabled, 20, button.Name + " to be enabled");
+            Form.BeginInvoke(new Action(() => button.PerformClick()));
+        }
 
         /// <summary>What the simulator holds now.</summary>
         public JsonElement State()
