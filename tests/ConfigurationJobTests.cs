@@ -208,8 +208,7 @@ namespace CyteTo.Tests
             }
             finally
             {
-                _logger.Click(_revert);
-                _logger.WaitConnected();
+                ClockAndHugJobTests.Revert(_logger);
             }
         }
 
@@ -223,9 +222,8 @@ namespace CyteTo.Tests
                 Page<Panel_Network>().WiFiSSID.Text = "Other";
             });
             Assert.True(_logger.Ui(() => _revert.Visible));
-            _logger.Click(_revert);
-            _logger.WaitUntil(() => device.DeviceName.Text == "SIM-LOGGER-01", 20, "the loaded device name");
-            _logger.WaitConnected();
+            ClockAndHugJobTests.Revert(_logger);
+            Assert.Equal("SIM-LOGGER-01", Text(device.DeviceName));
             Assert.Equal("SimNet", Text(Page<Panel_Network>().WiFiSSID));
             Assert.False(_logger.Ui(() => _revert.Visible));
             Assert.Equal("Write Config", Text(_write));

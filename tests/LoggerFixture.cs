@@ -92,7 +92,15 @@ namespace CyteTo.Tests
         public void WaitConnected(int seconds = 60)
         {
             Button status = Named<Button>("COMstatus");
-            WaitUntil(() => status.Text == PortName && status.BackColor == System.Drawing.Color.Green, seconds, "the connection");
+            try { WaitUntil(() => status.Text == PortName && status.BackColor == System.Drawing.Color.Green, seconds, "the connection"); }
+            catch (TimeoutException e)
+            {
+                // What the program and the simulator saw last, for a run where no connection comes.
+                string Tail(string path) => !File.Exists(path) ? "none" : string.Join(" | ", File.ReadAllLines(path)
+                    .Where(line => !line.TrimStart().StartsWith("at ")).Reverse().Take(6).Reverse().Select(line => line.Length > 160 ? line.Substring(0, 160) : line));
+                throw new TimeoutException(e.Message + " (status: " + Ui(() => status.Text) + "; serial log: "
+                    + Tail(Path.Combine(Path.GetTempPath(), "CyteTo", "CyteTo-serial.log")) + "; simulator: " + Tail(LogPath) + ")", e);
+            }
         }
 
         /// <summary>Selects a page in the navigation tree, as a click on it does.</summary>

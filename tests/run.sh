@@ -4,9 +4,13 @@
 # /dev/ttyUSB<n>), Mono, Xvfb and gcc. Arguments go to `dotnet test` (e.g. --filter Connect).
 set -euo pipefail
 root=$(cd "$(dirname "$0")/.." && pwd)
-mkdir -p "$root/bin/stubs"
-gcc -shared -fPIC -o "$root/bin/stubs/modem_lines.so" "$root/stubs/modem_lines.c" -ldl
-export LD_PRELOAD="$root/bin/stubs/modem_lines.so"
+# LD_PRELOAD splits its list at spaces and colons, so the library goes to a path without them.
+preload=$(mktemp -d /tmp/cyteto-stubs.XXXXXX)/modem_lines.so
+gcc -shared -fPIC -o "$preload" "$root/stubs/modem_lines.c" -ldl
+if LD_PRELOAD="$preload" /bin/true 2>&1 | grep -q .; then
+    echo "run.sh: $preload cannot be preloaded" >&2; exit 1
+fi
+export LD_PRELOAD="$preload"
 export FAKE_MODEM_LOG=$(mktemp /tmp/cyteto-modem.XXXXXX)
 export MONO_IOMAP=all
 export PATH="$root/stubs:$PATH"
