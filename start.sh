@@ -17,9 +17,9 @@ if [ "${1:-}" = "--update" ]; then update=$2; shift 2; fi
 dotnet build CyteTo.csproj -nologo -v q
 exe=$PWD/bin/Debug/net48/CyteTo.exe
 [ -f "$exe" ] || { echo "start.sh: $exe was not built" >&2; exit 1; }
-mkdir -p bin/stubs
-gcc -shared -fPIC -o bin/stubs/modem_lines.so stubs/modem_lines.c -ldl
 run=$(mktemp -d /tmp/cyteto-run.XXXXXX)
+# LD_PRELOAD splits its list at spaces and colons, so the library goes to the run folder.
+gcc -shared -fPIC -o "$run/modem_lines.so" stubs/modem_lines.c -ldl
 
 n=0
 while [ -e /dev/ttyUSB$n ] || [ -L /dev/ttyUSB$n ]; do n=$((n + 1)); done
@@ -51,7 +51,7 @@ open(path, "w", encoding="utf-8").write(text)
 EOF
 
 echo "start.sh: simulated logger on /dev/ttyUSB$n, logs in $run"
-cmd=(env LD_PRELOAD="$PWD/bin/stubs/modem_lines.so" FAKE_MODEM_LOG="$run/modem.log" MONO_IOMAP=all mono "$exe")
+cmd=(env LD_PRELOAD="$run/modem_lines.so" FAKE_MODEM_LOG="$run/modem.log" MONO_IOMAP=all mono "$exe")
 if [ -n "${DISPLAY:-}" ]; then
     "${cmd[@]}"
 else
