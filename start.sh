@@ -1,8 +1,9 @@
 #!/usr/bin/env bash
 # Start: builds CyteTo and the modem-line preload (stubs/modem_lines.c), starts the simulated
 # logger (stubs/logger_sim.py) on a free /dev/ttyUSB<n> and runs the program under Mono against
-# it, on $DISPLAY or else in xvfb-run; the simulator stops when the program ends. Run as root
-# (the simulator creates the /dev link). Logs: a new /tmp/cyteto-run.* folder, named at start.
+# it, on $DISPLAY or else in xvfb-run, with stubs/ (the pnputil stand-in) at the front of PATH;
+# the simulator stops when the program ends. Run as root (the simulator creates the /dev link).
+# Logs: a new /tmp/cyteto-run.* folder, named at start.
 #   ./start.sh                  the program with the simulated logger
 #   ./start.sh --update 1.0.1   the same, with a version file holding 1.0.1 served on 127.0.0.1
 #                               for the online version check
@@ -51,7 +52,9 @@ open(path, "w", encoding="utf-8").write(text)
 EOF
 
 echo "start.sh: simulated logger on /dev/ttyUSB$n, logs in $run"
-cmd=(env LD_PRELOAD="$run/modem_lines.so" FAKE_MODEM_LOG="$run/modem.log" MONO_IOMAP=all mono "$exe")
+# stubs/ leads PATH, so the COM port clean-ups run the pnputil stand-in (its list: PNPUTIL_DEVICES).
+cmd=(env LD_PRELOAD="$run/modem_lines.so" FAKE_MODEM_LOG="$run/modem.log" MONO_IOMAP=all PATH="$PWD/stubs:$PATH"
+     mono "$exe")
 if [ -n "${DISPLAY:-}" ]; then
     "${cmd[@]}"
 else

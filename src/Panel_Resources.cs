@@ -281,7 +281,7 @@ namespace CyteTo
             // 
             this.comPortCleanupHelp.Location = new System.Drawing.Point(16, 123);
             this.comPortCleanupHelp.Name = "comPortCleanupHelp";
-            this.comPortCleanupHelp.Size = new System.Drawing.Size(375, 70);
+            this.comPortCleanupHelp.Size = new System.Drawing.Size(375, 60);
             this.comPortCleanupHelp.TabIndex = 26;
             this.comPortCleanupHelp.Text = resources.GetString("comPortCleanupHelp.Text");
             // 

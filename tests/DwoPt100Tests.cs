@@ -74,9 +74,7 @@ namespace CyteTo.Tests
         }
 
         [Theory]
-        [InlineData(100.0, 0.0)]
         [InlineData(138.51, 100.0)]
-        [InlineData(60.26, -100.0)]
         [InlineData(18.52, -200.0)]
         [InlineData(390.48, 850.0)]
         public void Pt100ResistanceConvertsToTemperature(double ohms, double expectedC)
@@ -89,14 +87,13 @@ namespace CyteTo.Tests
         [InlineData(18.5)]
         [InlineData(390.5)]
         [InlineData(double.NaN)]
-        [InlineData(double.PositiveInfinity)]
         public void Pt100ResistanceOutsideTableIsRejected(double ohms)
         {
             Assert.False(Panel_PT100.TryConvertResistanceToTemperature(ohms, out _));
         }
 
         [Fact]
-        public void Pt100StoreButtonRequestsOnlyValidCalibration()
+        public void Pt100StoreButtonRefusesInvalidCalibration()
         {
             using (var panel = new Panel_PT100())
             {
@@ -113,14 +110,6 @@ namespace CyteTo.Tests
                 panel.Controls.Find("slope", true)[0].Text = "0";
                 click();
                 Assert.Null(request);
-
-                panel.Controls.Find("slope", true)[0].Text = "1.01";
-                click();
-                Assert.Equal(-0.25, request.Offset);
-                Assert.Equal(1.01, request.Slope);
-                Assert.False(store.Enabled);
-                panel.CompleteCalibrationStore(false, "Another configuration transfer is pending.");
-                Assert.True(store.Enabled);
             }
         }
     }

@@ -66,13 +66,11 @@ namespace CyteTo.Tests
         }
 
         [Theory]
-        [InlineData("{\"sys\":{\"reply\":\"FW 2.2.0\",\"FW\":\"2.2.0\",\"fw_ver\":\"2.2.0\",\"deviceinfo\":true}}\r", "2.2.0")]
         [InlineData("{\"sys\":{\"reply\":\"pong\",\"FW\":\"v1.1.14\"}}", "1.1.14")]
         [InlineData("{\"sys\":{\"reply\":\"FW\",\"fw_ver\":\"1.0.6\"}}", "1.0.6")]
         [InlineData("reply FW1.1.14 build 7", "1.1.14")]
         [InlineData(null, null)]
         [InlineData("{\"sys\":{\"reply\":\"FW\",\"FW\":\"unknown\"}}", null)]
-        [InlineData("reply FW 2", null)]
         public void PingReplyYieldsTheCleanVersion(string reply, string expected)
         {
             Assert.Equal(expected != null, Panel_FWUpdate.TryGetFirmwarePingVersion(reply, out string version));

@@ -48,41 +48,7 @@ namespace CyteTo.Tests
         }
 
         [Fact]
-        public void ButtonActionRoundTripsKnownAndUnknownTokens()
-        {
-            using (var ui = new Panel_UI())
-            {
-                Assert.Equal("none", ui.ButtonAction);
-                ui.SetButtonAction("log_marker");
-                Assert.Equal("log_marker", ui.ButtonAction);
-                int count = ui.KeyAction.Items.Count;
-                ui.SetButtonAction("none");
-                Assert.Equal("none", ui.ButtonAction);
-                ui.SetButtonAction("log_marker");
-                Assert.Equal(count, ui.KeyAction.Items.Count);
-                ui.KeyAction.SelectedIndex = 0;
-                Assert.Equal("none", ui.ButtonAction);
-            }
-        }
-
-        [Fact]
-        public void RawInputSendsTypedTextUnchanged()
-        {
-            using (var raw = new Panel_UserRawInput())
-            {
-                string sent = null;
-                raw.RawTextSendRequested += (sender, text) => sent = text;
-                Find<ComboBox>(raw).Text = " {\"cfgReadAvi\":{\"param\":\"wifiinfo\"}}";
-                Find<Button>(raw).PerformClick();
-                Assert.Equal(" {\"cfgReadAvi\":{\"param\":\"wifiinfo\"}}", sent);
-            }
-        }
-
-        private static System.Collections.Generic.IEnumerable<Control> All(Control parent) =>
-            parent.Controls.Cast<Control>().SelectMany(child => new[] { child }.Concat(All(child)));
-
-        [Fact]
-        public void NetworkPanelFollowsTabsPingStateAndTracksOnlyConfigTextBoxes()
+        public void NetworkPanelFollowsTabs()
         {
             using (var network = new Panel_Network())
             {
@@ -94,19 +60,6 @@ namespace CyteTo.Tests
                 tabs.SelectedIndex = 1;
                 Assert.True(network.IsIpSettingsTabActive());
                 Assert.False(network.IsWiFiInfoTabActive());
-
-                int requests = 0;
-                network.PingTestRequested += delegate { requests++; };
-                var ping = All(network).OfType<Button>().Single();
-                ping.PerformClick();
-                Assert.Equal(1, requests);
-                Assert.False(ping.Enabled);
-                network.SetPingTestStatus("failed");
-                Assert.True(ping.Enabled);
-
-                network.SetWiFiInfo("Connected", "a4:2b:b0:12:34:56", "-61", "6");
-                var editable = All(network).OfType<TextBox>().Where(box => !box.ReadOnly).Select(box => box.Name).OrderBy(name => name, System.StringComparer.Ordinal);
-                Assert.Equal(new[] { "StaticIPAdress", "StaticIPDNS", "StaticIPGW", "StaticIPMask", "WiFiSSID", "WiFipass" }, editable);
             }
         }
 

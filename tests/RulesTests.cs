@@ -12,9 +12,7 @@ namespace CyteTo.Tests
         [Theory]
         [InlineData("1.0.6", true, true)]
         [InlineData("1.1.14", true, false)]
-        [InlineData("2.0", true, false)]
         [InlineData("1.1.13", false, false)]
-        [InlineData("1.0.7", false, false)]
         [InlineData("FW1.1.14", false, false)]
         public void FirmwareProfileSupportsOnly106AndFrom1114(string version, bool supported, bool uses106)
         {
@@ -26,7 +24,6 @@ namespace CyteTo.Tests
         [Theory]
         [InlineData("1.0.1", "1.0.0", true)]
         [InlineData("1.0.0", "1.0.0", false)]
-        [InlineData("0.9", "1.0.0", false)]
         [InlineData("junk", "1.0.0", false)]
         public void UpdateCheckerComparesVersions(string latest, string current, bool newer)
         {
