@@ -52,7 +52,6 @@ open(path, "w", encoding="utf-8").write(text)
 EOF
 
 echo "start.sh: simulated logger on /dev/ttyUSB$n, logs in $run"
-# stubs/ leads PATH, so the COM port clean-ups run the pnputil stand-in (its list: PNPUTIL_DEVICES).
 cmd=(env LD_PRELOAD="$run/modem_lines.so" FAKE_MODEM_LOG="$run/modem.log" MONO_IOMAP=all PATH="$PWD/stubs:$PATH"
      mono "$exe")
 if [ -n "${DISPLAY:-}" ]; then
