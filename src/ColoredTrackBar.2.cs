@@ -26,7 +26,7 @@ namespace CyteTo
         private int _smallChange = 1;
         private int _largeChange = 10;
         /// <summary>
-        /// True only between a left-button press and its release; while set, mouse moves keep
+        /// True only between a left-button press and its release or loss of capture; while set, mouse moves keep
         /// updating Value.
         /// </summary>
         private bool _dragging;
@@ -241,6 +241,13 @@ namespace CyteTo
                 SetValueFromMouse(e.X);
         }
 
+        protected override void OnMouseCaptureChanged(EventArgs e)
+        {
+            base.OnMouseCaptureChanged(e);
+            if (!Capture)
+                _dragging = false;
+        }
+
         protected override void OnMouseUp(MouseEventArgs e)
         {
             base.OnMouseUp(e);
@@ -249,6 +256,19 @@ namespace CyteTo
 
             _dragging = false;
             Capture = false;
+        }
+
+        protected override bool IsInputKey(Keys keyData)
+        {
+            switch (keyData & Keys.KeyCode)
+            {
+                case Keys.Left:
+                case Keys.Right:
+                case Keys.Up:
+                case Keys.Down:
+                    return true;
+            }
+            return base.IsInputKey(keyData);
         }
 
         protected override void OnKeyDown(KeyEventArgs e)
