@@ -21,8 +21,8 @@ namespace CyteTo
         private int _minimum;
         private int _value;
         /// <summary>
-        /// Set only by a left-button press and cleared by a left-button release; while it is true,
-        /// every mouse move repositions the thumb.
+        /// Set only by a left-button press and cleared by a left-button release; while it is true
+        /// and the control still holds mouse capture, every mouse move repositions the thumb.
         /// </summary>
         private bool _dragging;
         /// <summary>
@@ -265,7 +265,7 @@ namespace CyteTo
         {
             base.OnMouseMove(e);
 
-            if (_dragging)
+            if (_dragging && Capture)
                 SetValueFromMouse(e.X);
         }
 
@@ -278,6 +278,19 @@ namespace CyteTo
 
             _dragging = false;
             Capture = false;
+        }
+
+        protected override bool IsInputKey(Keys keyData)
+        {
+            switch (keyData & Keys.KeyCode)
+            {
+                case Keys.Left:
+                case Keys.Right:
+                case Keys.Up:
+                case Keys.Down:
+                    return true;
+            }
+            return base.IsInputKey(keyData);
         }
 
         protected override void OnKeyDown(KeyEventArgs e)
