@@ -84,7 +84,7 @@ namespace CyteTo
                 && blockSizeElement.ValueKind == JsonValueKind.Number
                 && blockSizeElement.TryGetUInt64(out ulong blockSize))
             {
-                double total = blockCount * blockSize * 2.0;
+                double total = (double)blockCount * blockSize;
                 return (total / (1024.0 * 1024.0)).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture);
             }
 
