@@ -344,6 +344,7 @@ namespace CyteTo
                     if (!IsSerialConnectionReady() || DateTime.UtcNow > _dwoMountDeadline)
                     {
                         _dwoMountTimer.Stop();
+                        PanelDWO.SetMountingTiltCountdown(null);
                         PanelDWO.SetMountingXYStatus("Calibration response missing. Read configuration before retrying.");
                         return;
                     }
