@@ -758,7 +758,7 @@ using System;
  
                                  }
  
-                                 if (receivedMsg.Contains("st_ip"))
+                                 if (config.TryGetProperty("st_ip", out _))
                                  {
                                      var data = config.GetProperty("st_ip");
                                      string pass2 = data.GetString();
@@ -1028,7 +1028,7 @@ using System;
                                  if (receivedMsg.Contains("ftp_port"))
                                  {
                                      var data = config.GetProperty("ftp_port");
-                                     int temp = data.GetInt16();
+                                     int temp = data.GetInt32();
 
                                      SafeInvoke(PanelSFTP.FtpPort, () =>
                                          PanelSFTP.FtpPort.Text = temp.ToString());
@@ -1085,7 +1085,7 @@ using System;
                                  if (receivedMsg.Contains("aws_port"))
                                  {
                                      var data = config.GetProperty("aws_port");
-                                     int temp = data.GetInt16();
+                                     int temp = data.GetInt32();
 
                                      SafeInvoke(PanelMQTT.MQTTPort, () =>
                                          PanelMQTT.MQTTPort.Text = temp.ToString());
