@@ -99,8 +99,10 @@ namespace CyteTo
                     {
                         string name = portNames[p];
                         string escapedName = name.Replace("\\", "\\\\").Replace("'", "\\'");
-                        ManagementObjectSearcher searcher = new ManagementObjectSearcher($"SELECT * FROM Win32_SerialPort WHERE DeviceID = '{escapedName}'");
-                        foreach (ManagementObject port in searcher.Get())
+                        using ManagementObjectSearcher searcher = new ManagementObjectSearcher($"SELECT * FROM Win32_SerialPort WHERE DeviceID = '{escapedName}'");
+                        using ManagementObjectCollection searchResults = searcher.Get();
+                        COMportFound = false;
+                        foreach (ManagementObject port in searchResults)
                         {
                             COMportFound = false;
 
@@ -273,6 +275,9 @@ namespace CyteTo
                                         catch (Exception ex)
                                         {
                                             Console.WriteLine("Fehler beim Lesen von der seriellen Schnittstelle: " + ex.Message);
+                                            COMportOKtoUse = false;
+                                            _serialPort.Close();
+                                            _serialPort = null;
 
 
                                         }
