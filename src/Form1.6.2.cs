@@ -315,7 +315,15 @@ namespace CyteTo
                 {
                     if (!_serialResetInProgress && _serialPort != null && _serialPort.IsOpen)
                     {
-                        _serialPort.Write(json);
+                        try
+                        {
+                            _serialPort.Write(json);
+                        }
+                        catch (Exception ex) when (ex is TimeoutException || ex is InvalidOperationException || ex is System.IO.IOException || ex is UnauthorizedAccessException)
+                        {
+                            AppendDebug("Configuration write failed: " + ex.Message + Environment.NewLine);
+                            return;
+                        }
                         AppendDebug(string.Format(CultureInfo.InvariantCulture, "PC PT100 write: enable={0}, type={1}, rate={2:G} Hz, offset={3:G}, slope={4:G}{5}", config.pt100_en, config.pt100_sensor_type, pt100rate, pt100_offset, pt100_slope, Environment.NewLine));
                     }
                 }
