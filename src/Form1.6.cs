@@ -681,10 +681,9 @@ namespace CyteTo
                                     var name = value.GetString();
                                     SafeInvoke(PanelNetwork.StaticIPEnable, () => PanelNetwork.StaticIPEnable.Checked = name == "true");
                                 }
-                                if (message.Contains("st_ip"))
+                                if (data.TryGetProperty("st_ip", out var stIpElement))
                                 {
-                                    var value = data.GetProperty("st_ip");
-                                    var name = value.GetString();
+                                    var name = stIpElement.GetString();
                                     SafeInvoke(PanelNetwork.StaticIPAdress, () => PanelNetwork.StaticIPAdress.Text = name);
                                 }
                                 if (message.Contains("st_gw"))
@@ -955,12 +954,12 @@ namespace CyteTo
                                     var name = value.GetString();
                                     SafeInvoke(PanelSFTP.FtpServer, () => PanelSFTP.FtpServer.Text = name);
                                 }
-                                // The port is read as Int16, so 22 shows as 22, but a port above
-                                // 32767, such as 50000, throws and ends handling of this message.
+                                // The port is read as Int32, so 22 shows as 22 and a port above
+                                // 32767, such as 50000, shows as well.
                                 if (message.Contains("ftp_port"))
                                 {
                                     var value = data.GetProperty("ftp_port");
-                                    var name = value.GetInt16();
+                                    var name = value.GetInt32();
                                     SafeInvoke(PanelSFTP.FtpPort, () => PanelSFTP.FtpPort.Text = name.ToString());
                                 }
                                 if (message.Contains("ftp_user"))
@@ -1034,7 +1033,7 @@ namespace CyteTo
                                 if (message.Contains("aws_port"))
                                 {
                                     var value = data.GetProperty("aws_port");
-                                    var name = value.GetInt16();
+                                    var name = value.GetInt32();
                                     SafeInvoke(PanelMQTT.MQTTPort, () => PanelMQTT.MQTTPort.Text = name.ToString());
                                     temp_aws_clientcrt = "";
                                     temp_aws_clientkey = "";

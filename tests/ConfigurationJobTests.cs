@@ -121,7 +121,10 @@ namespace CyteTo.Tests
                 Assert.Equal("Truck 3", Text(Page<Panel_CORA>().CoraVehicle));
                 Assert.Equal(30, _logger.Ui(() => Page<Panel_MqttCora>().Interval));
 
-                RestartWith("\"global_fn\":\"DWO\"," + DwoCustomer);
+                // Ports above 32767 are valid and must not end the read of their chunk.
+                RestartWith("\"global_fn\":\"DWO\",\"ftp_port\":50000,\"aws_port\":40000," + DwoCustomer);
+                Assert.Equal("50000", Text(Page<Panel_SFTP>().FtpPort));
+                Assert.Equal("40000", Text(Box(Page<Panel_MQTT>(), "MQTTPort")));
                 Assert.True(Shown("DWO"));
                 Assert.False(Shown("CORA") || Shown("HUG") || Shown("MqttCora"));
                 DwoSettings dwo = null;
