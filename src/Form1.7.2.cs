@@ -223,6 +223,7 @@ namespace CyteTo
         /// <param name="e">Event arguments.</param>
         private void RevertChanges_Click(object sender, EventArgs e)
         {
+            isChanged = false;
             WriteCFG.BackColor = Color.Transparent;
             WriteCFG.Text = "Write Config";
             RevertChanges.Visible = false;
