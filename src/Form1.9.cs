@@ -643,7 +643,7 @@ namespace CyteTo
                     testplan = isDwoFunction || isHugFunction ? null : PanelCORA.CoraTestplan.Text,
                     vehicle = isDwoFunction || isHugFunction ? null : PanelCORA.CoraVehicle.Text,
                     notes = isDwoFunction || isHugFunction ? null : PanelCORA.CoraNotes.Text,
-                    global_fn = ConvertGlobalFunctionDisplayNameToConfigValue(FormDevice.globalfct.Text),
+                    global_fn = ConvertGlobalFunctionDisplayNameToConfigValue(globalFn),
 
                     time_sntp_en = PanelDateTime.TimeSyncSntpEnabled,
                     time_gps_en = PanelDateTime.TimeSyncGpsEnabled,
@@ -715,10 +715,10 @@ namespace CyteTo
                 || string.Equals(displayName, "<none>", StringComparison.OrdinalIgnoreCase)
                 || string.Equals(displayName, "Default", StringComparison.OrdinalIgnoreCase))
                 return "0";
-            // CORA and DWO use case-sensitive comparison, unlike HUG and the generic names above.
-            if (string.Equals(displayName, GlobalFunctionCoraDisplayName, StringComparison.Ordinal))
+            // CORA and DWO use case-insensitive comparison, like HUG and the generic names above.
+            if (string.Equals(displayName, GlobalFunctionCoraDisplayName, StringComparison.OrdinalIgnoreCase))
                 return "CORA";
-            if (string.Equals(displayName, GlobalFunctionDwoDisplayName, StringComparison.Ordinal))
+            if (string.Equals(displayName, GlobalFunctionDwoDisplayName, StringComparison.OrdinalIgnoreCase))
                 return "DWO";
             // No trimming happens in this method, so a name with surrounding spaces reaches this
             // pass-through.
