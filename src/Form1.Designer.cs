@@ -639,7 +639,7 @@ namespace CyteTo
                         ? "FAT-Kette der Zieldatei ist inkonsistent oder vorzeitig beendet."
                         : !readOk && hasSecondCluster && rawSecondOk && rawComparisonOk
                             ? "Rohsektoren und Vergleichsdatei sind lesbar; Fehler liegt im FAT-/Dateizustand der Zieldatei."
-                            : !readOk && !rawComparisonOk
+                            : !readOk && rawComparisonAttempted && !rawComparisonOk
                                 ? "Auch die Vergleichsdatei scheitert; systematischer FatFs-/USB-Pfadfehler wahrscheinlich."
                                 : readOk && rawComparisonOk
                                     ? "Ziel- und Vergleichsdatei wurden erfolgreich über die Clustergrenze gelesen."
