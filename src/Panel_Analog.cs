@@ -299,6 +299,7 @@ namespace CyteTo
         /// </summary>
         public void AddSample(DateTime receivedAt, long timestamp, double channel1, double channel2)
         {
+            if (!IsDisposed && IsHandleCreated && InvokeRequired) { BeginInvoke(new Action(() => AddSample(receivedAt, timestamp, channel1, channel2))); return; }
             AddSample(receivedAt, timestamp, new[] { channel1, channel2 }, InputMode);
         }
 
