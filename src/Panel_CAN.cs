@@ -207,6 +207,11 @@ namespace CyteTo
         protected override void Dispose(bool disposing)
         {
             if (disposing && components != null) components.Dispose();
+            if (disposing)
+            {
+                if (!RS232_2_mode.TabPages.Contains(tabPage1)) tabPage1.Dispose();
+                if (!RS232_2_mode.TabPages.Contains(tabPage2)) tabPage2.Dispose();
+            }
             base.Dispose(disposing);
         }
 
