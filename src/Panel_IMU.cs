@@ -751,7 +751,7 @@ namespace CyteTo
                 return double.NaN;
             }
 
-            return CalibrationGainReference / rawHalfSpan;
+            return CalibrationGainReference * (_accLsbPerG / MapAccelerationSensitivityToLsbPerG(2)) / rawHalfSpan;
         }
 
         private string FormatCalibrationGain(double gain)
@@ -1552,9 +1552,9 @@ namespace CyteTo
                 // user presses Save.
                 _manualOperation = ManualCalibrationOperation.Idle; _manualReadSamples = false; ManualCalibrationEdited(this, EventArgs.Empty); _manualStatus.Text = "X/Y zero offsets prepared. Save values to apply."; return;
             }
-            // Reading and Verifying fail once their 10-second deadline passes without all six
-            // values.
-            if ((_manualOperation == ManualCalibrationOperation.Reading || _manualOperation == ManualCalibrationOperation.Verifying) && DateTime.UtcNow >= _manualDeadline)
+            // Reading, Saving and Verifying fail once their 10-second deadline passes without the
+            // expected reply.
+            if ((_manualOperation == ManualCalibrationOperation.Reading || _manualOperation == ManualCalibrationOperation.Saving || _manualOperation == ManualCalibrationOperation.Verifying) && DateTime.UtcNow >= _manualDeadline)
             { FailCalibrationOperation("No confirmation from logger. Read values or try again."); }
         }
     }

@@ -64,6 +64,18 @@ namespace CyteTo.Tests
         }
 
         [Fact]
+        public void ImuCalibrationGainFollowsTheSensitivity()
+        {
+            using (var imu = new Panel_IMU())
+            {
+                var gain = typeof(Panel_IMU).GetMethod("CalculateCalibrationGain", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+                // At 4 g one g is 8192 counts, so a half-span of 8192 counts needs a gain of 1.
+                imu.SetAccelerationSensitivityG(4);
+                Assert.InRange((double)gain.Invoke(imu, new object[] { 8192.0 }), 0.999, 1.0);
+            }
+        }
+
+        [Fact]
         public void SftpServerSettingsNeedPortAndCredentialsWhenEnabled()
         {
             using (var sftp = new Panel_SFTP())
