@@ -49,6 +49,7 @@ namespace CyteTo
                 cms.Items.Add("Copy", null, new EventHandler((object s, EventArgs ev) => { RootCA.Copy(); }));
                 cms.Items.Add("Insert", null, new EventHandler((object s, EventArgs ev) => { RootCA.Paste(); }));
                 cms.Items.Add("Cut", null, new EventHandler((object s, EventArgs ev) => { RootCA.Cut(); }));
+                cms.Closed += (object s, ToolStripDropDownClosedEventArgs ev) => { BeginInvoke(new Action(cms.Dispose)); };
                 cms.Show(RootCA, e.Location);
             }
         }
