@@ -715,6 +715,8 @@ namespace CyteTo
             this.offset.Size = new System.Drawing.Size(95, 20);
             this.offset.TabIndex = 9;
             this.offset.Text = "0.0000";
+            this.offset.TextChanged += new System.EventHandler(this.OnConfigurationChanged);
+            this.offset.Validating += new System.ComponentModel.CancelEventHandler(this.ValidateNumber);
             // 
             // slopeLabel
             // 
@@ -732,6 +734,8 @@ namespace CyteTo
             this.slope.Size = new System.Drawing.Size(95, 20);
             this.slope.TabIndex = 10;
             this.slope.Text = "1.000000";
+            this.slope.TextChanged += new System.EventHandler(this.OnConfigurationChanged);
+            this.slope.Validating += new System.ComponentModel.CancelEventHandler(this.ValidateNumber);
             // 
             // offsetLabel
             // 
