@@ -613,7 +613,7 @@ namespace CyteTo
             // RS232_1_Baud
             //
             this.RS232_1_Baud.FormattingEnabled = true;
-            this.RS232_1_Baud.Items.AddRange(new object[] { "1.000.000", "921.000", "460.800", "230.400", "115.200", "57.600", "38.400", "19.200", "9.600", "4.800", "2.400", "1.200", "600", "300" });
+            this.RS232_1_Baud.Items.AddRange(new object[] { "1.000.000", "921.600", "460.800", "230.400", "115.200", "57.600", "38.400", "19.200", "9.600", "4.800", "2.400", "1.200", "600", "300" });
             this.RS232_1_Baud.Location = new Point(85, 38);
             this.RS232_1_Baud.Name = "RS232_1_Baud";
             this.RS232_1_Baud.Size = new Size(70, 21);
@@ -884,7 +884,7 @@ namespace CyteTo
             // RS232_2_Baud
             //
             this.RS232_2_Baud.FormattingEnabled = true;
-            this.RS232_2_Baud.Items.AddRange(new object[] { "1.000.000", "921.000", "460.800", "230.400", "115.200", "57.600", "38.400", "19.200", "9.600", "4.800", "2.400", "1.200", "600", "300" });
+            this.RS232_2_Baud.Items.AddRange(new object[] { "1.000.000", "921.600", "460.800", "230.400", "115.200", "57.600", "38.400", "19.200", "9.600", "4.800", "2.400", "1.200", "600", "300" });
             this.RS232_2_Baud.Location = new Point(85, 36);
             this.RS232_2_Baud.Name = "RS232_2_Baud";
             this.RS232_2_Baud.Size = new Size(70, 21);
