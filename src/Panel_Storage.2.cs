@@ -350,6 +350,7 @@ namespace CyteTo
             // 
             this.tabControl1.Controls.Add(this.FileStorage);
             this.tabControl1.Controls.Add(this.USBmemory);
+            this.tabControl1.Controls.Add(this.Benchmark);
             this.tabControl1.Controls.Add(this.tabPage1);
             this.tabControl1.Location = new System.Drawing.Point(14, 33);
             this.tabControl1.Name = "tabControl1";
@@ -598,6 +599,7 @@ namespace CyteTo
             this.RepeatTest.TabIndex = 53;
             this.RepeatTest.Text = "Repeat (cumulate)";
             this.RepeatTest.UseVisualStyleBackColor = true;
+            this.RepeatTest.CheckedChanged += new System.EventHandler(this.RepeatTest_CheckedChanged);
             // 
             // label7
             // 
