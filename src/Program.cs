@@ -607,7 +607,7 @@ namespace CyteTo
                 return double.NaN;
             }
 
-            return CalibrationGainReference / rawHalfSpan;
+            return CalibrationGainReference * (_accLsbPerG / 16384.0) / rawHalfSpan;
         }
 
         private string FormatCalibrationGain(double gain)
