@@ -156,7 +156,8 @@ namespace CyteTo
                     finally { Interlocked.Exchange(ref operationStarted, 0); }
                 }
             }
-            catch (Exception ex) when (IsConnectionException(ex))
+            catch (Exception ex) when (IsConnectionException(ex) &&
+                !(ex is ObjectDisposedException && Volatile.Read(ref closing) != 0))
             {
                 // A ReadLine timeout only means no full line has arrived yet, so it is rethrown
                 // without closing the connection. Every other connection exception, including
@@ -298,6 +299,7 @@ namespace CyteTo
                             return true;
                         });
                     }
+                    catch (ObjectDisposedException) when (Volatile.Read(ref closing) != 0) { }
                     catch (Exception ex)
                     {
                         // Catches every exception, including kinds Execute does not classify.
