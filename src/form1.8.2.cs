@@ -420,7 +420,7 @@ namespace CyteTo
 		            && smallPackets.TryGetUInt64(out ulong r)
 		            && reply.TryGetProperty("z", out JsonElement smallBytes) && smallBytes.ValueKind == JsonValueKind.Number
 		            && smallBytes.TryGetUInt64(out ulong z))
-		            return (r * z * 2.0 / 1048576.0).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture);
+		            return ((double)r * z / 1048576.0).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture);
 		        return "n/a";
 		    }
 
