@@ -363,7 +363,8 @@ namespace CyteTo
                     return;
                 try { LoadConfigurationFile(dialog.FileName); }
                 catch (Exception ex) when (ex is IOException
-                    || ex is UnauthorizedAccessException || ex is JsonException)
+                    || ex is UnauthorizedAccessException || ex is JsonException
+                    || ex is InvalidDataException)
                 {
                     MessageBox.Show(this, ex.Message,
                         "Could not load HUG configuration", MessageBoxButtons.OK,
