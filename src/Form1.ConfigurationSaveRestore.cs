@@ -494,8 +494,8 @@ namespace CyteTo
                 XDocument document = new XDocument(
                     new XDeclaration("1.0", "utf-8", "yes"),
                     new XElement("LorsatecConfiguration",
-                        new XAttribute("fileFormatVersion", "1"),
-                        new XAttribute("configSchemaVersion", "1"),
+                        new XAttribute("fileFormatVersion", ConfigurationFileFormatVersion),
+                        new XAttribute("configSchemaVersion", ConfigurationSchemaVersion),
                         new XAttribute("exportedAtUtc", DateTime.UtcNow.ToString("o", CultureInfo.InvariantCulture)),
                         new XAttribute(
                             "sourceFirmwareVersion",

@@ -252,11 +252,11 @@ namespace CyteTo
             }
 
             // Without "ms" the number is read as a frequency: "5 Hz" gives 1000 / 5 = 200 ms. That
-            // value is kept only if it lies between GpsSampleRateMsMin and 60000; otherwise the
+            // value is kept only if it lies between GpsSampleRateMsMin and GpsSampleRateMsMax; otherwise the
             // default is returned.
             double milliseconds = hasMilliseconds ? value : 1000.0 / value;
             uint result = (uint)Math.Round(milliseconds, MidpointRounding.AwayFromZero);
-            if (result < GpsSampleRateMsMin || result > 60000)
+            if (result < GpsSampleRateMsMin || result > GpsSampleRateMsMax)
                 return GpsSampleRateMsDefault;
 
             return result;
@@ -264,7 +264,7 @@ namespace CyteTo
 
         static string FormatGpsSampleRateText(uint sampleRateMs)
         {
-            if (sampleRateMs < GpsSampleRateMsMin || sampleRateMs > 60000)
+            if (sampleRateMs < GpsSampleRateMsMin || sampleRateMs > GpsSampleRateMsMax)
                 sampleRateMs = GpsSampleRateMsDefault;
 
             // A rate that is no longer than GpsSampleRateMsDefault and divides it evenly is shown
@@ -295,7 +295,7 @@ namespace CyteTo
             if (!uint.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out value))
                 return 0;
 
-            return Math.Min(value, 60000);
+            return Math.Min(value, Rs232AggregationDelayMsMax);
         }
     }
 }

@@ -148,7 +148,7 @@ namespace CyteTo
         {
             StorageFormat = 0;
             Gain1 = Gain2 = Gain3 = Gain4 = 1;
-            InputMode = 0; SamplingRateHz = 1.0;
+            InputMode = SingleEndedTwoChannelMode; SamplingRateHz = 1.0;
             Offset1 = Offset2 = Offset3 = Offset4 = 0.0;
             Slope1 = Slope2 = Slope3 = Slope4 = 1.0;
         }

@@ -1356,14 +1356,14 @@ namespace CyteTo
         /// is a local 5-second sampling phase.
         /// </summary>
         private enum ManualCalibrationOperation { Idle, Reading, Saving, Verifying, Zeroing }
-        private readonly NumericUpDown[] _manualOffsets = new NumericUpDown[3];
-        private readonly NumericUpDown[] _manualGains = new NumericUpDown[3];
+        private readonly NumericUpDown[] _manualOffsets = new NumericUpDown[AccelerationAxisCount];
+        private readonly NumericUpDown[] _manualGains = new NumericUpDown[AccelerationAxisCount];
         /// <summary>
         /// Read-back values are collected here until all six arrive. The requested values keep what
         /// was sent, so verification compares against them.
         /// </summary>
-        private readonly int[] _manualReadOffsets = new int[3]; private readonly double[] _manualReadGains = new double[3];
-        private readonly int[] _manualRequestedOffsets = new int[3]; private readonly double[] _manualRequestedGains = new double[3];
+        private readonly int[] _manualReadOffsets = new int[AccelerationAxisCount]; private readonly double[] _manualReadGains = new double[AccelerationAxisCount];
+        private readonly int[] _manualRequestedOffsets = new int[AccelerationAxisCount]; private readonly double[] _manualRequestedGains = new double[AccelerationAxisCount];
         /// <summary>
         /// Sum and sum of squares of raw X and Y during zeroing, giving both the mean and the
         /// standard deviation.
@@ -1398,7 +1398,7 @@ namespace CyteTo
             // An editor turns light yellow when it differs from the applied value. Offsets compare
             // as truncated integers; gains use a 5e-7 tolerance, half the smallest step six
             // decimal places show.
-            for (int i = 0; i < 3; i++) { _manualOffsets[i].Enabled = _manualGains[i].Enabled = e && _manualKnown; _manualOffsets[i].BackColor = _manualKnown && (int)_manualOffsets[i].Value != (int)_accOffsetRaw[i] ? System.Drawing.Color.LightYellow : System.Drawing.SystemColors.Window; _manualGains[i].BackColor = _manualKnown && Math.Abs((double)_manualGains[i].Value - _accGain[i]) > .0000005 ? System.Drawing.Color.LightYellow : System.Drawing.SystemColors.Window; }
+            for (int i = 0; i < AccelerationAxisCount; i++) { _manualOffsets[i].Enabled = _manualGains[i].Enabled = e && _manualKnown; _manualOffsets[i].BackColor = _manualKnown && (int)_manualOffsets[i].Value != (int)_accOffsetRaw[i] ? System.Drawing.Color.LightYellow : System.Drawing.SystemColors.Window; _manualGains[i].BackColor = _manualKnown && Math.Abs((double)_manualGains[i].Value - _accGain[i]) > .0000005 ? System.Drawing.Color.LightYellow : System.Drawing.SystemColors.Window; }
             _manualRead.Enabled = e; _manualSave.Enabled = e && _manualKnown && _manualDirty; _manualZero.Enabled = e && _manualKnown;
             StoreCal.Enabled = e && _manualKnown && HaveAllCalibrationBucketsSamples() && HaveAllCalculatedCalibrationValues(); ClearValues.Enabled = e;
             if (!_isCalibrationRunning) StartCal.Enabled = e && _currentCalibrationOrientation != CalibrationOrientation.None;
@@ -1408,7 +1408,7 @@ namespace CyteTo
             // Dirty is recomputed from scratch against the applied values, so undoing an edit
             // clears it. Programmatic fills are ignored.
             if (_manualUpdating) return; _manualDirty = false;
-            for (int i = 0; i < 3; i++) _manualDirty |= (int)_manualOffsets[i].Value != (int)_accOffsetRaw[i] || Math.Abs((double)_manualGains[i].Value - _accGain[i]) > .0000005;
+            for (int i = 0; i < AccelerationAxisCount; i++) _manualDirty |= (int)_manualOffsets[i].Value != (int)_accOffsetRaw[i] || Math.Abs((double)_manualGains[i].Value - _accGain[i]) > .0000005;
             _manualStatus.Text = _manualDirty ? "Unsaved changes. Chart Acc uses logger values." : "Values match logger calibration."; UpdateManualCalibrationControls();
         }
         /// <summary>
@@ -1421,7 +1421,7 @@ namespace CyteTo
             // muted.
             _manualUpdating = true; try
             {
-                for (int i = 0; i < 3; i++)
+                for (int i = 0; i < AccelerationAxisCount; i++)
                 {
                     _manualOffsets[i].Value = offsets[i];
                     _manualGains[i].Value = Math.Min(_manualGains[i].Maximum, Math.Max(_manualGains[i].Minimum, (decimal)gains[i]));
@@ -1439,7 +1439,7 @@ namespace CyteTo
             if (IsCalibrationTransferBusy || !_manualKnown || !_manualDirty) return;
             // Editor values are copied before the event is raised, so verification compares
             // against exactly what was sent. While Saving, incoming values are ignored.
-            for (int i = 0; i < 3; i++) { _manualRequestedOffsets[i] = (int)_manualOffsets[i].Value; _manualRequestedGains[i] = (double)_manualGains[i].Value; }
+            for (int i = 0; i < AccelerationAxisCount; i++) { _manualRequestedOffsets[i] = (int)_manualOffsets[i].Value; _manualRequestedGains[i] = (double)_manualGains[i].Value; }
             _manualOperation = ManualCalibrationOperation.Saving; _manualDeadline = DateTime.UtcNow.AddSeconds(10); _manualStatus.Text = "Saving calibration in ESP..."; UpdateManualCalibrationControls();
             CalibrationStoreRequested?.Invoke(this, new ImuCalibrationStoreRequestedEventArgs(_manualRequestedOffsets[0], _manualRequestedOffsets[1], _manualRequestedOffsets[2], _manualRequestedGains[0], _manualRequestedGains[1], _manualRequestedGains[2]));
         }
@@ -1477,7 +1477,7 @@ namespace CyteTo
                 if (_manualReadMask != 63) return; bool verifying = _manualOperation == ManualCalibrationOperation.Verifying, match = true;
                 // Offsets must match exactly. Gains may differ by 2e-6 times the gain, or 2e-6 for
                 // gains below 1. The read values are applied even on a mismatch.
-                for (int i = 0; i < 3; i++) { match &= _manualReadOffsets[i] == _manualRequestedOffsets[i] && Math.Abs(_manualReadGains[i] - _manualRequestedGains[i]) <= 2E-06 * Math.Max(1, Math.Abs(_manualRequestedGains[i])); _accOffsetRaw[i] = _manualReadOffsets[i]; _accGain[i] = _manualReadGains[i]; }
+                for (int i = 0; i < AccelerationAxisCount; i++) { match &= _manualReadOffsets[i] == _manualRequestedOffsets[i] && Math.Abs(_manualReadGains[i] - _manualRequestedGains[i]) <= 2E-06 * Math.Max(1, Math.Abs(_manualRequestedGains[i])); _accOffsetRaw[i] = _manualReadOffsets[i]; _accGain[i] = _manualReadGains[i]; }
                 _manualLoadedMask = 63; _manualKnown = true; _manualOperation = ManualCalibrationOperation.Idle;
                 // On a mismatch the editors keep the requested values and stay dirty, so the user
                 // can retry.
