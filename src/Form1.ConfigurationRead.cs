@@ -657,8 +657,7 @@ namespace CyteTo
                                 {
                                     SafeInvoke(PanelNetwork.WifiPower, () =>
                                     {
-                                        var index = Math.Max(0, Math.Min(wifiPowerMode, PanelNetwork.WifiPower.Items.Count - 1));
-                                        PanelNetwork.WifiPower.SelectedIndex = index;
+                                        PanelNetwork.WifiPower.SelectedIndex = Math.Max(0, Math.Min(wifiPowerMode, PanelNetwork.WifiPower.Items.Count - 1));
                                     });
                                 }
                                 if (data.TryGetProperty(WiFiEncryptConfigKey, out var wifiEncryptElement))
@@ -713,12 +712,12 @@ namespace CyteTo
                                     var name = coraIdElement.GetString();
                                     SafeInvoke(PanelCORA.CoraID, () => PanelCORA.CoraID.Text = name);
                                 }
-                                if (data.TryGetProperty("testplan", out var testplanElement))
+                                if (data.TryGetProperty("testplan", out _))
                                 {
                                     var name = TryGetStringProperty(data, "testplan", string.Empty);
                                     SafeInvoke(PanelCORA.CoraTestplan, () => PanelCORA.CoraTestplan.Text = name);
                                 }
-                                if (data.TryGetProperty("vehicle", out var vehicleElement))
+                                if (data.TryGetProperty("vehicle", out _))
                                 {
                                     var name = TryGetStringProperty(data, "vehicle", string.Empty);
                                     SafeInvoke(PanelCORA.CoraVehicle, () => PanelCORA.CoraVehicle.Text = name);
@@ -729,7 +728,7 @@ namespace CyteTo
                                     var driver = driverElement.GetString();
                                     SafeInvoke(PanelCORA.CoraDriver, () => PanelCORA.CoraDriver.Text = driver);
                                 }
-                                if (data.TryGetProperty("notes", out var notesElement))
+                                if (data.TryGetProperty("notes", out _))
                                 {
                                     var name = TryGetStringProperty(data, "notes", string.Empty);
                                     SafeInvoke(PanelCORA.CoraNotes, () => PanelCORA.CoraNotes.Text = name);
@@ -944,8 +943,7 @@ namespace CyteTo
                                     var name = value.GetInt16();
                                     SafeInvoke(PanelSFTP.FtpUploadMode, () =>
                                     {
-                                        var selectedIndex = name != 0 ? 1 : 0;
-                                        PanelSFTP.FtpUploadMode.SelectedIndex = selectedIndex;
+                                        PanelSFTP.FtpUploadMode.SelectedIndex = name != 0 ? 1 : 0;
                                     });
                                 }
                                 if (message.Contains("ftp_server"))
@@ -982,8 +980,7 @@ namespace CyteTo
                                     var name = value.GetInt16();
                                     SafeInvoke(PanelSFTP.FtpProtocol, () =>
                                     {
-                                        var selectedIndex = Math.Max(0, Math.Min(name, PanelSFTP.FtpProtocol.Items.Count - 1));
-                                        PanelSFTP.FtpProtocol.SelectedIndex = selectedIndex;
+                                        PanelSFTP.FtpProtocol.SelectedIndex = Math.Max(0, Math.Min(name, PanelSFTP.FtpProtocol.Items.Count - 1));
                                     });
                                 }
                                 if (TryGetBooleanProperty(data, "ftp_fw_update_en", out var ftpFirmwareUpdateEnabled))

@@ -556,7 +556,7 @@ namespace CyteTo
                     can_ext_en = PanelHWModules.checkBox2.Checked,
                     can_int_en = PanelHWModules.checkBox1.Checked,
                     can_int_term = string.Equals(PanelCAN.CAN_1_Termination.Text, "120 Ohm", StringComparison.OrdinalIgnoreCase) ? 1 : 0,
-                    twai_speed = (uint)(uint.TryParse(PanelCAN.CAN_1_Baud.Text.Replace(".", ""), out uint canSpeed) ? (int)canSpeed : 250000),
+                    twai_speed = uint.TryParse(PanelCAN.CAN_1_Baud.Text.Replace(".", ""), out uint canSpeed) ? canSpeed : 250000u,
                     mcp_speed = mcpSpeed,
                     can0_id_start = can2RangeStart,
                     can0_id_end = can2RangeEnd,

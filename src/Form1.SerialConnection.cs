@@ -602,7 +602,7 @@ namespace CyteTo
                                                 ScheduleDeviceInformationRefresh();
                                             // The port's instance id is remembered only when a
                                             // firmware version can be read from the reply.
-                                            if (Panel_FWUpdate.TryGetFirmwarePingVersion(readBack, out string bootedVersion))
+                                            if (Panel_FWUpdate.TryGetFirmwarePingVersion(readBack, out _))
                                                 LoggerComPortCleanup.Remember(instanceId, port);
                                             COM_offline_timer = 0;
                                             _continue = true;

@@ -882,8 +882,7 @@ namespace CyteTo
                     || !property.TryGetUInt32(out rate)
                     || rate == 0)
                 {
-                    uint removed;
-                    _loadedRs232BaudRates.TryRemove(key, out removed);
+                    _loadedRs232BaudRates.TryRemove(key, out _);
                     continue;
                 }
 

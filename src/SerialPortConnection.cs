@@ -232,8 +232,7 @@ namespace CyteTo
             // Incrementing the epoch first makes a write that the writer thread has already taken,
             // but not yet sent, skip its output. The loop then empties everything still queued.
             Interlocked.Increment(ref writeEpoch);
-            PendingWrite ignored;
-            while (writes.TryTake(out ignored)) { }
+            while (writes.TryTake(out _)) { }
         }
 
         public void PulseReset()
