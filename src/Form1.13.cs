@@ -73,7 +73,7 @@ namespace CyteTo
         public static Form1 Instance;
         private Panel_Idle PanelIdle;
         private Panel_NotAvailable PanelNotAvailable;
-        private Panel_Device FormDevice;
+        private Panel_Device PanelDevice;
         private Panel_Network PanelNetwork;
         private Panel_AWSS3 PanelAWSS3;
         private Panel_MQTT PanelMQTT;
@@ -199,7 +199,7 @@ namespace CyteTo
         private static string COMinStringCollect;
         public string PortAvifound = "COM0";
         private static Thread _readThread;
-        private static Thread _searchCOM;
+        private static Thread _searchComThread;
         private static volatile bool _isShuttingDown;
         private static volatile bool _serialResetInProgress;
         private bool _isUpdatingNavigationTree;
@@ -253,8 +253,8 @@ namespace CyteTo
             InitializePanel(PanelIdle);
             PanelNotAvailable = new Panel_NotAvailable();
             InitializePanel(PanelNotAvailable);
-            FormDevice = new Panel_Device();
-            InitializePanel(FormDevice);
+            PanelDevice = new Panel_Device();
+            InitializePanel(PanelDevice);
             PanelNetwork = new Panel_Network();
             InitializePanel(PanelNetwork);
             PanelNetwork.PingTestRequested += PanelNetwork_PingTestRequested;
@@ -318,8 +318,8 @@ namespace CyteTo
             PanelConfiguration.ResetConfigurationRequested += PanelConfiguration_ResetConfigurationRequested;
 
 
-            FormDevice.globalfct.SelectedIndexChanged += GlobalFunctionSelectionChanged;
-            FormDevice.globalfct.TextChanged += GlobalFunctionSelectionChanged;
+            PanelDevice.globalfct.SelectedIndexChanged += GlobalFunctionSelectionChanged;
+            PanelDevice.globalfct.TextChanged += GlobalFunctionSelectionChanged;
             PanelHWModules.I2C_IMU9250.SelectedIndexChanged += HardwareNavigationSelectionChanged;
             PanelHWModules.I2C_IMU9250.TextChanged += HardwareNavigationSelectionChanged;
             PanelHWModules.I2C_MAX31865.SelectedIndexChanged += HardwareNavigationSelectionChanged;
@@ -340,7 +340,7 @@ namespace CyteTo
             PanelHWModules.SysWifionoff.CheckedChanged += SysWifionoff_CheckedChanged;
             PanelNetwork.SysWifionoff2.CheckedChanged += SysWifionoff2_CheckedChanged;
             SyncWifiCheckboxes(PanelHWModules.SysWifionoff, PanelNetwork.SysWifionoff2);
-            ApplyTreeVisibilityForGlobalFunction(FormDevice.globalfct.Text, false);
+            ApplyTreeVisibilityForGlobalFunction(PanelDevice.globalfct.Text, false);
             treeView1.CollapseAll();
             treeView1.SelectedNode = null;
             StayAlive.Checked = true;
@@ -380,7 +380,7 @@ namespace CyteTo
         private void ApplyMasterModeAccess()
         {
             // The global function selector keeps its normal standard-mode access.
-            FormDevice.globalfct.Enabled = true;
+            PanelDevice.globalfct.Enabled = true;
 
             // Master-only board, master-clock and route controls remain protected.
             PanelHWModules.PCBversion.Enabled = _masterModeEnabled;
@@ -617,13 +617,13 @@ namespace CyteTo
 
         private void GlobalFunctionSelectionChanged(object sender, EventArgs e)
         {
-            ApplyTreeVisibilityForGlobalFunction(FormDevice.globalfct.Text, true);
+            ApplyTreeVisibilityForGlobalFunction(PanelDevice.globalfct.Text, true);
         }
 
         private void HardwareNavigationSelectionChanged(object sender, EventArgs e)
         {
             UpdateCanBusTabVisibility();
-            ApplyTreeVisibilityForGlobalFunction(FormDevice.globalfct.Text, true);
+            ApplyTreeVisibilityForGlobalFunction(PanelDevice.globalfct.Text, true);
 
             if ((PanelSFTP.Visible && !PanelHWModules.SysSFTP.Checked) ||
                 (PanelAWSS3.Visible && !PanelHWModules.SysS3AWS.Checked) ||

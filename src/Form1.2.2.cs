@@ -31,13 +31,13 @@ namespace CyteTo
 
             _readThread = new Thread(ThreadReadCOM) { IsBackground = true, Name = "ReadCOMThread" };
             _readThread.Start();
-            _searchCOM = new Thread(SearchCOMports) { IsBackground = true, Name = "SearchCOMThread" };
-            _searchCOM.Start();
+            _searchComThread = new Thread(SearchCOMports) { IsBackground = true, Name = "SearchCOMThread" };
+            _searchComThread.Start();
 
             Console.WriteLine("{thread1:{hallo:123}}");
            
 
-            FormDevice.Visible = true;
+            PanelDevice.Visible = true;
             await RunOnlineVersionCheckAsync();
         }
    
@@ -305,7 +305,7 @@ namespace CyteTo
                 _syncingWifiCheckboxes = false;
             }
 
-            ApplyTreeVisibilityForGlobalFunction(FormDevice.globalfct.Text);
+            ApplyTreeVisibilityForGlobalFunction(PanelDevice.globalfct.Text);
             if (!source.Checked && PanelNetwork.Visible && treeView1.SelectedNode != null)
             {
                 treeView1_AfterSelect(treeView1, new TreeViewEventArgs(treeView1.SelectedNode));
@@ -380,9 +380,9 @@ namespace CyteTo
                 _readThread.Join(1000);
             }
 
-            if (_searchCOM != null && _searchCOM.IsAlive)
+            if (_searchComThread != null && _searchComThread.IsAlive)
             {
-                _searchCOM.Join(1000);
+                _searchComThread.Join(1000);
             }
         }
 

@@ -20,9 +20,9 @@ using System;
      {
          public void ThreadReadCOM()
          {
-             string temp_aws_clientcrt = "";
-             string temp_aws_clientkey = "";
-             string temp_aws_rootcrt = "";
+             string awsClientCertificateText = "";
+             string awsClientKeyText = "";
+             string awsRootCertificateText = "";
  
  
              ConfigReadisValid = false;
@@ -55,9 +55,9 @@ using System;
                         _receivedJsonMessages.Clear();
                     }
 
-                     SafeInvoke(FormDevice.DeviceName, () => FormDevice.DeviceName.Text = "reading ...");
-                     SafeInvoke(FormDevice.DeviceFW, () => FormDevice.DeviceFW.Text = "reading ...");
-                     SafeInvoke(FormDevice.hardwareID, () => FormDevice.hardwareID.Text = "reading ...");
+                     SafeInvoke(PanelDevice.DeviceName, () => PanelDevice.DeviceName.Text = "reading ...");
+                     SafeInvoke(PanelDevice.DeviceFW, () => PanelDevice.DeviceFW.Text = "reading ...");
+                     SafeInvoke(PanelDevice.hardwareID, () => PanelDevice.hardwareID.Text = "reading ...");
                     SafeInvoke(PanelUI.LEDbrtness, () => PanelUI.LEDbrtness.Text = "reading ...");
                     SafeInvoke(PanelNetwork.WiFiSSID, () => PanelNetwork.WiFiSSID.Text = "reading ...");
                     SafeInvoke(PanelNetwork.WiFipass, () => PanelNetwork.WiFipass.Text = "reading ...");
@@ -149,8 +149,8 @@ using System;
                                      var data = config.GetProperty("dev_nm");
                                      string dev_name = data.GetString();
 
-                                     SafeInvoke(FormDevice.DeviceName, () =>
-                                         FormDevice.DeviceName.Text = dev_name);
+                                     SafeInvoke(PanelDevice.DeviceName, () =>
+                                         PanelDevice.DeviceName.Text = dev_name);
                                  }
 
                                  if (config.TryGetProperty(ModuleVersionConfigKey, out JsonElement mod_ver))
@@ -893,8 +893,8 @@ using System;
                                           };
                                       }
 
-                                        SafeInvoke(FormDevice.globalfct, () =>
-                                            FormDevice.globalfct.Text = temp);
+                                        SafeInvoke(PanelDevice.globalfct, () =>
+                                            PanelDevice.globalfct.Text = temp);
                                   }
 
                                 bool timeSntpEnabled = false;
@@ -1090,9 +1090,9 @@ using System;
                                      SafeInvoke(PanelMQTT.MQTTPort, () =>
                                          PanelMQTT.MQTTPort.Text = temp.ToString());
  
-                                    temp_aws_clientcrt = "";
-                                    temp_aws_clientkey = "";
-                                    temp_aws_rootcrt = "";
+                                    awsClientCertificateText = "";
+                                    awsClientKeyText = "";
+                                    awsRootCertificateText = "";
                                 }
 
                                  for (int i = 0; i < 30; i++)
@@ -1102,10 +1102,10 @@ using System;
                                      {
                                          var data = config.GetProperty(identifier);
                                          string temp = data.GetString();
-                                         temp_aws_rootcrt = temp_aws_rootcrt + temp + "\n";
+                                         awsRootCertificateText = awsRootCertificateText + temp + "\n";
 
                                          SafeInvoke(PanelMQTT.RootCA, () =>
-                                             PanelMQTT.RootCA.Text = temp_aws_rootcrt);
+                                             PanelMQTT.RootCA.Text = awsRootCertificateText);
  
                                        }
                                  }
@@ -1117,10 +1117,10 @@ using System;
                                      {
                                          var data = config.GetProperty(identifier);
                                          string temp = data.GetString();
-                                         temp_aws_clientcrt = temp_aws_clientcrt + temp + "\n";
+                                         awsClientCertificateText = awsClientCertificateText + temp + "\n";
 
                                          SafeInvoke(PanelMQTT.ClientCRT, () =>
-                                             PanelMQTT.ClientCRT.Text = temp_aws_clientcrt);
+                                             PanelMQTT.ClientCRT.Text = awsClientCertificateText);
  
                                       }
                                  }
@@ -1132,10 +1132,10 @@ using System;
                                      {
                                          var data = config.GetProperty(identifier);
                                          string temp = data.GetString();
-                                         temp_aws_clientkey = temp_aws_clientkey + temp + "\n";
+                                         awsClientKeyText = awsClientKeyText + temp + "\n";
 
                                         SafeInvoke(PanelMQTT.ClientKey, () =>
-                                            PanelMQTT.ClientKey.Text = temp_aws_clientkey);
+                                            PanelMQTT.ClientKey.Text = awsClientKeyText);
  
                                      }
                                  }

@@ -243,9 +243,9 @@ namespace CyteTo
                                                     ListCOMports.Text = ListCOMports.Text + "Lorsatec found";
                                                 });
 
-                                                SafeInvoke(FormDevice.DeviceFW, () =>
+                                                SafeInvoke(PanelDevice.DeviceFW, () =>
                                                 {
-                                                    FormDevice.DeviceFW.Text = detectedFirmware;
+                                                    PanelDevice.DeviceFW.Text = detectedFirmware;
                                                 });
 
                                                 SafeInvoke(COMstatus, () =>

@@ -39,11 +39,11 @@ namespace CyteTo
                 return;
             }
 
-            string selectedGlobalFunction = FormDevice.globalfct.Text?.Trim() ?? string.Empty;
+            string selectedGlobalFunction = PanelDevice.globalfct.Text?.Trim() ?? string.Empty;
             if (!ValidGlobalFunctionDisplayNames.Contains(selectedGlobalFunction))
             {
                 MessageBox.Show("The Lorsatec article number is not valid.", "Invalid article number", MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                FormDevice.globalfct.Focus();
+                PanelDevice.globalfct.Focus();
                 return;
             }
 
@@ -132,11 +132,11 @@ namespace CyteTo
             }
 
             bool isDwoMode = string.Equals(
-                FormDevice.globalfct.Text?.Trim(),
+                PanelDevice.globalfct.Text?.Trim(),
                 GlobalFunctionDwoDisplayName,
                 StringComparison.OrdinalIgnoreCase);
             bool isHugMode = string.Equals(
-                FormDevice.globalfct.Text?.Trim(),
+                PanelDevice.globalfct.Text?.Trim(),
                 GlobalFunctionHugDisplayName,
                 StringComparison.OrdinalIgnoreCase);
             HugSettings hugSettings = null;
@@ -155,7 +155,7 @@ namespace CyteTo
 
             ConfigStruct config = new ConfigStruct
             {
-                dev_nm = FormDevice.DeviceName.Text,
+                dev_nm = PanelDevice.DeviceName.Text,
                 module_ver = ConvertModuleVersionDisplayNameToConfigValue(PanelHWModules.PCBversion.Text),
                 connector_board = ConvertConnectorBoardDisplayNameToConfigValue(PanelHWModules.connectorboard.Text),
                 wifi_pwr = PanelHWModules.SysWifionoff.Checked,
@@ -287,7 +287,7 @@ namespace CyteTo
                 testplan = isDwoMode || isHugMode ? null : PanelCORA.CoraTestplan.Text,
                 vehicle = isDwoMode || isHugMode ? null : PanelCORA.CoraVehicle.Text,
                 notes = isDwoMode || isHugMode ? null : PanelCORA.CoraNotes.Text,
-                global_fn = ConvertGlobalFunctionDisplayNameToConfigValue(FormDevice.globalfct.Text),
+                global_fn = ConvertGlobalFunctionDisplayNameToConfigValue(PanelDevice.globalfct.Text),
                 time_sntp_en = PanelDateTime.TimeSyncSntpEnabled,
                 time_gps_en = PanelDateTime.TimeSyncGpsEnabled,
                 time_slew_en = PanelDateTime.UseTimeSlewEnabled,
@@ -362,7 +362,7 @@ namespace CyteTo
             // Standard: alle Panels aus
             PanelIdle.Visible = false;
             PanelNotAvailable.Visible = false;
-            FormDevice.Visible = false;
+            PanelDevice.Visible = false;
             PanelNetwork.Visible = false;
             PanelStorage.Visible = false;
             PanelAWSS3.Visible = false;
@@ -389,7 +389,7 @@ namespace CyteTo
 
             switch (e.Node.Name)
             {
-                case "General Setup": FormDevice.Visible = true; break;
+                case "General Setup": PanelDevice.Visible = true; break;
                 case "HW Modules": PanelHWModules.Visible = true; break;
                 case "WiFi Network": PanelNetwork.Visible = true; break;
                 case "USB Storage":

@@ -39,9 +39,9 @@ namespace CyteTo
             // Accumulators for the chunked aws_root_crt, aws_client_crt and aws_client_key values.
             // Each chunk found is appended with a trailing newline, and all three are emptied
             // whenever a message carries aws_port.
-            String temp_aws_clientcrt = "";
-            String temp_aws_clientkey = "";
-            String temp_aws_rootcrt = "";
+            String awsClientCertificateText = "";
+            String awsClientKeyText = "";
+            String awsRootCertificateText = "";
             // Starting as invalid means the first pass with a usable port calls
             // TryRequestFullConfigRead.
             ConfigReadisValid = false;
@@ -100,9 +100,9 @@ namespace CyteTo
                         _receivedJsonMessages.Clear();
                     }
 
-                    SafeInvoke(FormDevice.DeviceName, () => FormDevice.DeviceName.Text = "reading ...");
-                    SafeInvoke(FormDevice.DeviceFW, () => FormDevice.DeviceFW.Text = "reading ...");
-                    SafeInvoke(FormDevice.hardwareID, () => FormDevice.hardwareID.Text = "reading ...");
+                    SafeInvoke(PanelDevice.DeviceName, () => PanelDevice.DeviceName.Text = "reading ...");
+                    SafeInvoke(PanelDevice.DeviceFW, () => PanelDevice.DeviceFW.Text = "reading ...");
+                    SafeInvoke(PanelDevice.hardwareID, () => PanelDevice.hardwareID.Text = "reading ...");
                     SafeInvoke(PanelUI.LEDbrtness, () => PanelUI.LEDbrtness.Text = "reading ...");
                     // BuzzerAction and KeyAction are combo boxes holding choices, so they go back
                     // to index 0 instead of getting the "reading ..." placeholder text.
@@ -304,7 +304,7 @@ namespace CyteTo
                                 {
                                     var value = data.GetProperty("dev_nm");
                                     var name = value.GetString();
-                                    SafeInvoke(FormDevice.DeviceName, () => FormDevice.DeviceName.Text = name);
+                                    SafeInvoke(PanelDevice.DeviceName, () => PanelDevice.DeviceName.Text = name);
                                 }
                                 // Unlike the substring-test blocks, TryGetProperty simply skips a
                                 // missing key, so these three never end the message early on
@@ -820,7 +820,7 @@ namespace CyteTo
 
                                     // Whatever name was chosen, including the generic default, is
                                     // written to globalfct.
-                                    SafeInvoke(FormDevice.globalfct, () => FormDevice.globalfct.Text = name);
+                                    SafeInvoke(PanelDevice.globalfct, () => PanelDevice.globalfct.Text = name);
                                 }
                                 // Both time-sync flags are read first. When the message has both,
                                 // the panel is told in one call; when it has only one, a single
@@ -1032,9 +1032,9 @@ namespace CyteTo
                                     var value = data.GetProperty("aws_port");
                                     var name = value.GetInt32();
                                     SafeInvoke(PanelMQTT.MQTTPort, () => PanelMQTT.MQTTPort.Text = name.ToString());
-                                    temp_aws_clientcrt = "";
-                                    temp_aws_clientkey = "";
-                                    temp_aws_rootcrt = "";
+                                    awsClientCertificateText = "";
+                                    awsClientKeyText = "";
+                                    awsRootCertificateText = "";
                                 }
                                 // Chunk keys run from aws_root_crt00 to aws_root_crt29 and are
                                 // appended in index order, each followed by a newline. For
@@ -1043,39 +1043,39 @@ namespace CyteTo
                                 // text, and the control is refreshed after each chunk.
                                 for (var i = 0; i < 30; i++)
                                 {
-                                    var nameroot = "aws_root_crt" + i.ToString("D2");
-                                    if (message.Contains(nameroot))
+                                    var rootCertificateChunkKey = "aws_root_crt" + i.ToString("D2");
+                                    if (message.Contains(rootCertificateChunkKey))
                                     {
-                                        var value = data.GetProperty(nameroot);
+                                        var value = data.GetProperty(rootCertificateChunkKey);
                                         var name = value.GetString();
-                                        temp_aws_rootcrt += name + "\n";
-                                        SafeInvoke(PanelMQTT.RootCA, () => PanelMQTT.RootCA.Text = temp_aws_rootcrt);
+                                        awsRootCertificateText += name + "\n";
+                                        SafeInvoke(PanelMQTT.RootCA, () => PanelMQTT.RootCA.Text = awsRootCertificateText);
                                     }
                                 }
                                 // The client certificate follows the same chunk rule. An index
                                 // above 29 is never read.
                                 for (var i = 0; i < 30; i++)
                                 {
-                                    var nameclientcrt = "aws_client_crt" + i.ToString("D2");
-                                    if (message.Contains(nameclientcrt))
+                                    var clientCertificateChunkKey = "aws_client_crt" + i.ToString("D2");
+                                    if (message.Contains(clientCertificateChunkKey))
                                     {
-                                        var value = data.GetProperty(nameclientcrt);
+                                        var value = data.GetProperty(clientCertificateChunkKey);
                                         var name = value.GetString();
-                                        temp_aws_clientcrt += name + "\n";
-                                        SafeInvoke(PanelMQTT.ClientCRT, () => PanelMQTT.ClientCRT.Text = temp_aws_clientcrt);
+                                        awsClientCertificateText += name + "\n";
+                                        SafeInvoke(PanelMQTT.ClientCRT, () => PanelMQTT.ClientCRT.Text = awsClientCertificateText);
                                     }
                                 }
                                 // The client key follows the same rule, with the same 00 to 29
                                 // range.
                                 for (var i = 0; i < 30; i++)
                                 {
-                                    var nameclientkey = "aws_client_key" + i.ToString("D2");
-                                    if (message.Contains(nameclientkey))
+                                    var clientKeyChunkKey = "aws_client_key" + i.ToString("D2");
+                                    if (message.Contains(clientKeyChunkKey))
                                     {
-                                        var value = data.GetProperty(nameclientkey);
+                                        var value = data.GetProperty(clientKeyChunkKey);
                                         var name = value.GetString();
-                                        temp_aws_clientkey += name + "\n";
-                                        SafeInvoke(PanelMQTT.ClientKey, () => PanelMQTT.ClientKey.Text = temp_aws_clientkey);
+                                        awsClientKeyText += name + "\n";
+                                        SafeInvoke(PanelMQTT.ClientKey, () => PanelMQTT.ClientKey.Text = awsClientKeyText);
                                     }
                                 }
                                 // Each log-level key carries an Int16 that becomes the

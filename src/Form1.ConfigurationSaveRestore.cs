@@ -354,7 +354,7 @@ namespace CyteTo
             }
 
             _deviceFirmwareVersion = firmwareVersion;
-            SafeInvoke(FormDevice.DeviceFW, () => FormDevice.DeviceFW.Text = firmwareVersion);
+            SafeInvoke(PanelDevice.DeviceFW, () => PanelDevice.DeviceFW.Text = firmwareVersion);
         }
 
         private void TryUpdateDeviceHardwareId(JsonElement root)
@@ -385,7 +385,7 @@ namespace CyteTo
                 return;
             }
 
-            SafeInvoke(FormDevice.hardwareID, () => FormDevice.hardwareID.Text = displayText);
+            SafeInvoke(PanelDevice.hardwareID, () => PanelDevice.hardwareID.Text = displayText);
         }
 
         private static string FormatHardwareIdDisplayText(string value)

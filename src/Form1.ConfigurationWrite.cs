@@ -54,7 +54,7 @@ namespace CyteTo
             switch (e.Node.Name)
             {
                 case "General Setup":
-                    FormDevice.Visible = true;
+                    PanelDevice.Visible = true;
                     break;
                 case "HW Modules":
                     PanelHWModules.Visible = true;
@@ -278,7 +278,7 @@ namespace CyteTo
             }
             // Null text becomes an empty string and surrounding spaces are removed before the
             // lookup, so " DWO " is checked as "DWO".
-            string globalFn = FormDevice.globalfct.Text?.Trim() ?? string.Empty;
+            string globalFn = PanelDevice.globalfct.Text?.Trim() ?? string.Empty;
             if (!ValidGlobalFunctionDisplayNames.Contains(globalFn))
             {
                 MessageBox.Show(
@@ -286,7 +286,7 @@ namespace CyteTo
                     "Invalid article number",
                     MessageBoxButtons.OK,
                     MessageBoxIcon.Warning);
-                FormDevice.globalfct.Focus();
+                PanelDevice.globalfct.Focus();
                 return;
             }
             // The allowed range stated to the user is -720 to 840 whole minutes; the parsed value
@@ -444,9 +444,9 @@ namespace CyteTo
 
             // DWO and HUG are detected case-insensitively on the trimmed function text, and these
             // two flags decide which customer block and CORA fields are built.
-            bool isDwoFunction = string.Equals(FormDevice.globalfct.Text?.Trim(), GlobalFunctionDwoDisplayName,
+            bool isDwoFunction = string.Equals(PanelDevice.globalfct.Text?.Trim(), GlobalFunctionDwoDisplayName,
                 StringComparison.OrdinalIgnoreCase);
-            bool isHugFunction = string.Equals(FormDevice.globalfct.Text?.Trim(), GlobalFunctionHugDisplayName,
+            bool isHugFunction = string.Equals(PanelDevice.globalfct.Text?.Trim(), GlobalFunctionHugDisplayName,
                 StringComparison.OrdinalIgnoreCase);
             HugSettings hugSettings = null;
             // hugSettings stays null unless the HUG function is selected and its panel returns a
@@ -483,7 +483,7 @@ namespace CyteTo
                 // HUG or DWO adds a customer block and nulls the CORA fields.
                 var cfg = new ConfigStruct
                 {
-                    dev_nm = FormDevice.DeviceName.Text,
+                    dev_nm = PanelDevice.DeviceName.Text,
                     module_ver = ConvertModuleVersionDisplayNameToConfigValue(PanelHWModules.PCBversion.Text),
                     connector_board = ConvertConnectorBoardDisplayNameToConfigValue(PanelHWModules.connectorboard.Text),
 
@@ -500,7 +500,7 @@ namespace CyteTo
                     buzzer_en = PanelUI.BuzzerAction.SelectedIndex == 1,
                     button_action = PanelUI.ButtonAction,
                     led_src = ConvertLedSignalDisplayNameToConfigValue(PanelUI.LEDsignal.Text),
-                    led_brt = int.TryParse(PanelUI.LEDbrtness.Text, out int brt) ? brt : 0,
+                    led_brt = int.TryParse(PanelUI.LEDbrtness.Text, out int ledBrightness) ? ledBrightness : 0,
 
                     imu_en = PanelHWModules.I2C_IMU9250.Text,
                     analog_input_mode = PanelAnalog.InputMode,

@@ -231,15 +231,15 @@ namespace CyteTo
             };
             _readThread.Start();
 
-            _searchCOM = new Thread(SearchCOMports)
+            _searchComThread = new Thread(SearchCOMports)
             {
                 IsBackground = true,
                 Name = "SearchCOMThread"
             };
-            _searchCOM.Start();
+            _searchComThread.Start();
 
             Console.WriteLine("{thread1:{hallo:123}}");
-            FormDevice.Visible = true;
+            PanelDevice.Visible = true;
             // Awaited last, so a slow network does not hold up the serial threads, which are
             // already running.
             await RunOnlineVersionCheckAsync();
@@ -280,7 +280,7 @@ namespace CyteTo
                 _syncingWifiCheckboxes = false;
             }
 
-            ApplyTreeVisibilityForGlobalFunction(FormDevice.globalfct.Text, true);
+            ApplyTreeVisibilityForGlobalFunction(PanelDevice.globalfct.Text, true);
             // When Wi-Fi is switched off while the network panel is showing, AfterSelect is raised
             // again for the current node so the panel is refreshed.
             if (!source.Checked && PanelNetwork.Visible && treeView1.SelectedNode != null)

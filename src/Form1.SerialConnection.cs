@@ -595,7 +595,7 @@ namespace CyteTo
                                             // called with it.
                                             SetFirmwareCompatibility(Panel_FWUpdate.TryGetFirmwarePingVersion(readBack, out string? connectedDeviceVersion) ? connectedDeviceVersion : null);
                                             // Remove any stale identity from the previous session. The full read fills it.
-                                            SafeInvoke(this, () => { FormDevice.hardwareID.Text = "Not reported"; FormDevice.DeviceName.Text = "Not read"; });
+                                            SafeInvoke(this, () => { PanelDevice.hardwareID.Text = "Not reported"; PanelDevice.DeviceName.Text = "Not read"; });
                                             // ESP-FW 2.2+ no longer answers cfg ID. It reports the hardware profile
                                             // in the normal buffer-info reply; opening DWO never reads it again.
                                             if (SupportsDeviceInformationRead(readBack))

@@ -140,8 +140,8 @@ namespace CyteTo
             InitializePanel(PanelIdle);
             PanelNotAvailable = new Panel_NotAvailable();
             InitializePanel(PanelNotAvailable);
-            FormDevice = new Panel_Device();
-            InitializePanel(FormDevice);
+            PanelDevice = new Panel_Device();
+            InitializePanel(PanelDevice);
             PanelNetwork = new Panel_Network();
             InitializePanel(PanelNetwork);
             PanelNetwork.PingTestRequested += PanelNetwork_PingTestRequested;
@@ -308,8 +308,8 @@ namespace CyteTo
                 PanelConfiguration_ResetConfigurationRequested;
             // Combo boxes subscribe to both SelectedIndexChanged and TextChanged, so a choice made
             // from the list and text typed into the box both trigger the handler.
-            FormDevice.globalfct.SelectedIndexChanged += GlobalFunctionSelectionChanged;
-            FormDevice.globalfct.TextChanged += GlobalFunctionSelectionChanged;
+            PanelDevice.globalfct.SelectedIndexChanged += GlobalFunctionSelectionChanged;
+            PanelDevice.globalfct.TextChanged += GlobalFunctionSelectionChanged;
             PanelHWModules.I2C_IMU9250.SelectedIndexChanged +=
                 HardwareNavigationSelectionChanged;
             PanelHWModules.I2C_IMU9250.TextChanged += HardwareNavigationSelectionChanged;
@@ -349,7 +349,7 @@ namespace CyteTo
             PanelNetwork.SysWifionoff2.CheckedChanged += SysWifionoff2_CheckedChanged;
             // The two Wi-Fi check boxes are synchronised after both handlers are attached.
             SyncWifiCheckboxes(PanelHWModules.SysWifionoff, PanelNetwork.SysWifionoff2);
-            ApplyTreeVisibilityForGlobalFunction(FormDevice.globalfct.Text, false);
+            ApplyTreeVisibilityForGlobalFunction(PanelDevice.globalfct.Text, false);
             // The tree starts collapsed with nothing selected, so every panel stays hidden until
             // the user picks a node.
             treeView1.CollapseAll();
@@ -407,7 +407,7 @@ namespace CyteTo
         /// </summary>
         private void ApplyMasterModeAccess()
         {
-            FormDevice.globalfct.Enabled = true;
+            PanelDevice.globalfct.Enabled = true;
             PanelHWModules.PCBversion.Enabled = _masterModeEnabled;
             PanelHWModules.connectorboard.Enabled = _masterModeEnabled;
             PanelHWModules.SysRTCselect.Enabled = _masterModeEnabled;
@@ -755,7 +755,7 @@ namespace CyteTo
             get
             {
                 return string.Equals(
-                    NormalizeGlobalFunction(FormDevice.globalfct.Text),
+                    NormalizeGlobalFunction(PanelDevice.globalfct.Text),
                     GlobalFunctionCoraDisplayName,
                     StringComparison.OrdinalIgnoreCase);
             }
@@ -796,7 +796,7 @@ namespace CyteTo
                 PanelSFTP.ServerEnabled = false;
             }
 
-            ApplyTreeVisibilityForGlobalFunction(FormDevice.globalfct.Text, true);
+            ApplyTreeVisibilityForGlobalFunction(PanelDevice.globalfct.Text, true);
         }
 
         /// <summary>
@@ -812,7 +812,7 @@ namespace CyteTo
             PanelSFTP.SetProtocolTabVisibility(
                 PanelHWModules.SysSFTP.Checked,
                 PanelHWModules.SysFTPServer.Checked);
-            ApplyTreeVisibilityForGlobalFunction(FormDevice.globalfct.Text, true);
+            ApplyTreeVisibilityForGlobalFunction(PanelDevice.globalfct.Text, true);
             bool panelSelectionLost =
                 (PanelAWSS3.Visible && !PanelHWModules.SysS3AWS.Checked)
                 || (PanelMQTT.Visible && !PanelHWModules.SysMQTTAWS.Checked)
@@ -922,10 +922,10 @@ namespace CyteTo
         /// Both calls always run, so both out values are assigned. The result is true only when
         /// both calls return true.
         /// </summary>
-        private bool TryGetRs232BaudRatesForWrite(out uint port1, out uint port2)
+        private bool TryGetRs232BaudRatesForWrite(out uint rs232aBaud, out uint rs232bBaud)
         {
-            bool ok1 = TryGetRs232BaudRate("rs232a_baud", PanelRS232.RS232_1_Baud, out port1);
-            bool ok2 = TryGetRs232BaudRate("rs232b_baud", PanelRS232.RS232_2_Baud, out port2);
+            bool ok1 = TryGetRs232BaudRate("rs232a_baud", PanelRS232.RS232_1_Baud, out rs232aBaud);
+            bool ok2 = TryGetRs232BaudRate("rs232b_baud", PanelRS232.RS232_2_Baud, out rs232bBaud);
             return ok1 && ok2;
         }
 

@@ -153,14 +153,14 @@ namespace CyteTo
             SendJsonCommand("{\"cfgReadAvi\":{\"param\":\"usb_msc_diagnostic\"}}");
         }
 
-        private static string CreatePt100CalibrationWriteJson(double correction, double factor)
+        private static string CreatePt100CalibrationWriteJson(double offset, double slope)
         {
             var command = new
             {
                 cfgWriteAvi = new
                 {
-                    pt100_offset = correction,
-                    pt100_slope = factor
+                    pt100_offset = offset,
+                    pt100_slope = slope
                 }
             };
             return JsonSerializer.Serialize(command);

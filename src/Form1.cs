@@ -86,7 +86,7 @@ namespace CyteTo
         private bool? _navigationSettingsReady;
         private string _navigationAvailabilityText;
         /// <summary>
-        /// Created lazily on the first navigation refresh and docked inside `FormDevice`.
+        /// Created lazily on the first navigation refresh and docked inside `PanelDevice`.
         /// </summary>
         private Label _firmwareCompatibilityNotice;
         /// <summary>
@@ -108,7 +108,7 @@ namespace CyteTo
         private bool isChanged;
         private Panel_Idle PanelIdle;
         private Panel_NotAvailable PanelNotAvailable;
-        private Panel_Device FormDevice;
+        private Panel_Device PanelDevice;
         private Panel_Network PanelNetwork;
         private Panel_AWSS3 PanelAWSS3;
         private Panel_MQTT PanelMQTT;
@@ -147,7 +147,7 @@ namespace CyteTo
         private static string COMinString;
         private static string COMinStringCollect;
         private static Thread _readThread;
-        private static Thread _searchCOM;
+        private static Thread _searchComThread;
         private static volatile bool _isShuttingDown;
         private static volatile bool _serialResetInProgress;
         private int _analogFrameMask;
@@ -352,7 +352,7 @@ namespace CyteTo
             if (firmwareChanged) InvalidateConfigReadState();
             SafeInvoke(this, () =>
             {
-                FormDevice.DeviceFW.Text = string.IsNullOrWhiteSpace(version) ? "Unknown" : version;
+                PanelDevice.DeviceFW.Text = string.IsNullOrWhiteSpace(version) ? "Unknown" : version;
                 UpdateNavigationConnectionState(force: true);
             });
         }
@@ -817,9 +817,9 @@ namespace CyteTo
             foreach (Control panel in settingsPanels) panel.Enabled = settingsReady;
             // The device page works with the connection alone, but its name field and global
             // function stay locked until settings are available.
-            FormDevice.Enabled = ready;
-            FormDevice.DeviceName.ReadOnly = !settingsReady;
-            FormDevice.globalfct.Enabled = settingsReady;
+            PanelDevice.Enabled = ready;
+            PanelDevice.DeviceName.ReadOnly = !settingsReady;
+            PanelDevice.globalfct.Enabled = settingsReady;
             WriteCFG.Enabled = settingsReady;
             RevertChanges.Enabled = settingsReady;
             PanelDebugging.SetConfigurationAccess(settingsReady);
@@ -832,7 +832,7 @@ namespace CyteTo
                     Padding = new Padding(12),
                     ForeColor = SystemColors.GrayText
                 };
-                FormDevice.Controls.Add(_firmwareCompatibilityNotice);
+                PanelDevice.Controls.Add(_firmwareCompatibilityNotice);
             }
             _firmwareCompatibilityNotice.Text = availabilityText;
             _firmwareCompatibilityNotice.Visible = !settingsReady;
@@ -897,7 +897,7 @@ namespace CyteTo
         {
             PanelIdle.Visible = false;
             PanelNotAvailable.Visible = false;
-            FormDevice.Visible = false;
+            PanelDevice.Visible = false;
             PanelNetwork.Visible = false;
             PanelStorage.Visible = false;
             PanelAWSS3.Visible = false;

@@ -50,9 +50,9 @@ namespace CyteTo
                 foreach (ManagementBaseObject device in searcher.Get())
                 {
                     string instanceId = device["PNPDeviceID"] as string ?? string.Empty;
-                    Match name = Regex.Match(device["Name"] as string ?? string.Empty, @"\((COM\d+)\)");
-                    if (name.Success && instanceId.IndexOf(BridgeVendorId, StringComparison.OrdinalIgnoreCase) >= 0)
-                        ports.Add(new Port(name.Groups[1].Value, instanceId));
+                    Match comPortMatch = Regex.Match(device["Name"] as string ?? string.Empty, @"\((COM\d+)\)");
+                    if (comPortMatch.Success && instanceId.IndexOf(BridgeVendorId, StringComparison.OrdinalIgnoreCase) >= 0)
+                        ports.Add(new Port(comPortMatch.Groups[1].Value, instanceId));
                 }
             }
             else
@@ -107,8 +107,8 @@ namespace CyteTo
         {
             // Only devices that pnputil lists as disconnected are candidates, so a present port
             // is never removed.
-            string listing = RunPnpUtil("/enum-devices /disconnected /class Ports", out int listed);
-            if (listed != 0)
+            string listing = RunPnpUtil("/enum-devices /disconnected /class Ports", out int listExitCode);
+            if (listExitCode != 0)
                 return "Could not list the disconnected ports: " + listing.Trim();
             var failures = new List<string>();
             int removed = 0;

@@ -121,8 +121,8 @@ namespace CyteTo
             float x, y, z;
             if (!TryReadAngle(MountAngleX, out x) || !TryReadAngle(MountAngleY, out y) || !TryReadAngle(MountAngleZ, out z))
                 return false;
-            int forward = ForwardOrientation.SelectedIndex, bargraph = BargraphOrientation.SelectedIndex;
-            if (forward < 0 || bargraph < 0 || IsXAxis(OrientationValues[forward]) == IsXAxis(OrientationValues[bargraph]))
+            int forwardIndex = ForwardOrientation.SelectedIndex, bargraphIndex = BargraphOrientation.SelectedIndex;
+            if (forwardIndex < 0 || bargraphIndex < 0 || IsXAxis(OrientationValues[forwardIndex]) == IsXAxis(OrientationValues[bargraphIndex]))
                 return false;
             if (Encoding.UTF8.GetByteCount(Pt100SensorId.Text) > MaxSensorIdBytes
                 || Encoding.UTF8.GetByteCount(WiperSensorId.Text) > MaxSensorIdBytes)
@@ -142,8 +142,8 @@ namespace CyteTo
                 mount_angle_x_deg = x,
                 mount_angle_y_deg = y,
                 mount_angle_z_deg = z,
-                orientation_longitudinal = OrientationValues[forward],
-                orientation_lateral = OrientationValues[bargraph],
+                orientation_longitudinal = OrientationValues[forwardIndex],
+                orientation_lateral = OrientationValues[bargraphIndex],
                 pt100_sensor_id = Pt100SensorId.Text,
                 wiper_sensor_id = WiperSensorId.Text
             };

@@ -1394,14 +1394,14 @@ namespace CyteTo
         {
             // Controls are usable only when no manual operation or collection window is running.
             // The editors also need known logger values.
-            bool e = _manualOperation == ManualCalibrationOperation.Idle && !_isCalibrationRunning;
+            bool controlsEnabled = _manualOperation == ManualCalibrationOperation.Idle && !_isCalibrationRunning;
             // An editor turns light yellow when it differs from the applied value. Offsets compare
             // as truncated integers; gains use a 5e-7 tolerance, half the smallest step six
             // decimal places show.
-            for (int i = 0; i < AccelerationAxisCount; i++) { _manualOffsets[i].Enabled = _manualGains[i].Enabled = e && _manualKnown; _manualOffsets[i].BackColor = _manualKnown && (int)_manualOffsets[i].Value != (int)_accOffsetRaw[i] ? System.Drawing.Color.LightYellow : System.Drawing.SystemColors.Window; _manualGains[i].BackColor = _manualKnown && Math.Abs((double)_manualGains[i].Value - _accGain[i]) > .0000005 ? System.Drawing.Color.LightYellow : System.Drawing.SystemColors.Window; }
-            _manualRead.Enabled = e; _manualSave.Enabled = e && _manualKnown && _manualDirty; _manualZero.Enabled = e && _manualKnown;
-            StoreCal.Enabled = e && _manualKnown && HaveAllCalibrationBucketsSamples() && HaveAllCalculatedCalibrationValues(); ClearValues.Enabled = e;
-            if (!_isCalibrationRunning) StartCal.Enabled = e && _currentCalibrationOrientation != CalibrationOrientation.None;
+            for (int i = 0; i < AccelerationAxisCount; i++) { _manualOffsets[i].Enabled = _manualGains[i].Enabled = controlsEnabled && _manualKnown; _manualOffsets[i].BackColor = _manualKnown && (int)_manualOffsets[i].Value != (int)_accOffsetRaw[i] ? System.Drawing.Color.LightYellow : System.Drawing.SystemColors.Window; _manualGains[i].BackColor = _manualKnown && Math.Abs((double)_manualGains[i].Value - _accGain[i]) > .0000005 ? System.Drawing.Color.LightYellow : System.Drawing.SystemColors.Window; }
+            _manualRead.Enabled = controlsEnabled; _manualSave.Enabled = controlsEnabled && _manualKnown && _manualDirty; _manualZero.Enabled = controlsEnabled && _manualKnown;
+            StoreCal.Enabled = controlsEnabled && _manualKnown && HaveAllCalibrationBucketsSamples() && HaveAllCalculatedCalibrationValues(); ClearValues.Enabled = controlsEnabled;
+            if (!_isCalibrationRunning) StartCal.Enabled = controlsEnabled && _currentCalibrationOrientation != CalibrationOrientation.None;
         }
         private void ManualCalibrationEdited(object sender, EventArgs e)
         {
