@@ -221,7 +221,7 @@ namespace CyteTo
         /// </summary>
         private void ApplyCan1Configuration(JsonElement root)
         {
-            if (root.TryGetProperty("can_int_en", out var can1EnableValue))
+            if (root.TryGetProperty("can_int_en", out _))
             {
                 // A present can_int_en that is not a boolean sets the cache to null, which counts
                 // as missing, and leaves the hardware check box unchanged.
@@ -236,7 +236,7 @@ namespace CyteTo
 
             // The flag is cleared whenever the key is present, so an invalid value in this reply
             // cancels a valid one seen earlier.
-            if (root.TryGetProperty("can_int_term", out var can1TerminationValue))
+            if (root.TryGetProperty("can_int_term", out _))
             {
                 _configReadSawCan1Termination = false;
             }
@@ -248,8 +248,8 @@ namespace CyteTo
 
             ApplyCan1BitrateConfiguration(root);
 
-            bool hasCan1Format = root.TryGetProperty("can1_format", out var can1FormatValue);
-            bool hasCan1Destination = root.TryGetProperty("log_can_int_dest", out var can1DestinationValue);
+            bool hasCan1Format = root.TryGetProperty("can1_format", out _);
+            bool hasCan1Destination = root.TryGetProperty("log_can_int_dest", out _);
             // Format must be 0 to 4 and destination 0 or 1. A rejected value clears its saw-flag
             // but keeps the earlier cached number, which is then not shown because the flag is
             // false.
@@ -265,7 +265,7 @@ namespace CyteTo
                     && canInternalDestination >= 0 && canInternalDestination <= 1;
                 if (_configReadSawCan1Destination) _loadedCanInternalDestination = canInternalDestination;
             }
-            if (root.TryGetProperty("can1_filter_en", out var can1FilterValue))
+            if (root.TryGetProperty("can1_filter_en", out _))
             {
                 _configReadSawCan1Filter = false;
             }

@@ -290,7 +290,7 @@ namespace CyteTo
 
                 // The counter allows three resends: the counter goes 0 to 1, 2, 3, and the fourth
                 // parse_error in a row falls to the give-up branch.
-                if (_configWriteRetryCount < 3)
+                if (_configWriteRetryCount < MaxConfigWriteRetries)
                 {
                     _configWriteRetryCount++;
                     // Each resend restarts the deadlines of the pending operations, so the timeout
@@ -313,7 +313,7 @@ namespace CyteTo
                     }
 
                     // Logs, for example, "retry 2/3".
-                    AppendDebug($"cfgWriteAvi parse_error -> retry {_configWriteRetryCount}/{3}{Environment.NewLine}");
+                    AppendDebug($"cfgWriteAvi parse_error -> retry {_configWriteRetryCount}/{MaxConfigWriteRetries}{Environment.NewLine}");
                     // The exact cached JSON is resent unchanged.
                     SendJsonCommand(_lastConfigWriteJson);
                 }

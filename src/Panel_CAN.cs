@@ -63,9 +63,8 @@ namespace CyteTo
         private void UpdateCan2RangeVisibility()
         {
             bool isRange = string.Equals(CAN2_Filter.Text, "Range", StringComparison.OrdinalIgnoreCase);
-            bool visible = isRange;
-            label5.Visible = label6.Visible = label7.Visible = visible;
-            CAN2_RangeStart.Visible = CAN2_RangeEnd.Visible = visible;
+            label5.Visible = label6.Visible = label7.Visible = isRange;
+            CAN2_RangeStart.Visible = CAN2_RangeEnd.Visible = isRange;
         }
 
         public bool IsCan1TabActive => isCan1TabActive;

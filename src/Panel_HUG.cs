@@ -218,7 +218,7 @@ namespace CyteTo
             };
             error = null;
             // Assumes exactly twelve rows, which ApplyConfiguration always creates.
-            for (int i = 0; i < 12; i++)
+            for (int i = 0; i < HugSettings.FileCount; i++)
             {
                 DataGridViewRow row = FileTable.Rows[i];
                 bool enabled = Convert.ToBoolean(row.Cells["EnabledColumn"].Value ?? false);
@@ -271,7 +271,7 @@ namespace CyteTo
                 // The grid is rebuilt from scratch, one row per slot from 1 to 12, whatever number
                 // of entries the settings carry.
                 FileTable.Rows.Clear();
-                for (int i = 0; i < 12; i++)
+                for (int i = 0; i < HugSettings.FileCount; i++)
                 {
                     HugFileSettings file = settings.GetRow(i + 1);
                     FileTable.Rows.Add(i + 1, file.enabled, file.filename, FormatCanId(file.can_id));
@@ -345,7 +345,7 @@ namespace CyteTo
                     || !configVersion.TryGetUInt32(out uint _)
                     || !generic.TryGetProperty("files", out files)
                     || files.ValueKind != JsonValueKind.Array
-                    || files.GetArrayLength() > 12)
+                    || files.GetArrayLength() > HugSettings.FileCount)
                     throw new InvalidDataException(
                         "Expected a HUG JSON configuration with schema version 1, 2 or 3.");
                 // Every file entry is type-checked here so FromJson only sees entries with a
