@@ -546,11 +546,11 @@ namespace CyteTo
             string missingFields = GetMissingCanConfigurationFields();
             // The CAN list and the two RS232 baud keys are joined into one message, and any entry
             // in it makes the read incomplete.
-            var optionalRs232Missing = new List<string>();
-            if (missingFields.Length > 0) optionalRs232Missing.Add(missingFields);
+            var missingFieldParts = new List<string>();
+            if (missingFields.Length > 0) missingFieldParts.Add(missingFields);
             foreach (string key in new[] { "rs232a_baud", "rs232b_baud" })
-                if (!_loadedRs232BaudRates.ContainsKey(key)) optionalRs232Missing.Add(key);
-            missingFields = string.Join(", ", optionalRs232Missing);
+                if (!_loadedRs232BaudRates.ContainsKey(key)) missingFieldParts.Add(key);
+            missingFields = string.Join(", ", missingFieldParts);
             bool complete = missingFields.Length == 0;
             // Validity is cleared before deciding and set again only inside the UI callback, after
             // the panels are refreshed and change tracking is reset. So nothing sees a valid read

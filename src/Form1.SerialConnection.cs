@@ -187,7 +187,7 @@ namespace CyteTo
         /// RootCA box of PanelMQTT. The menu is shown at e.Location, which is in the coordinates of
         /// the control that raised the event, but it is placed relative to RootCA.
         /// </summary>
-        private void MQTTKey_MouseUp(object sender, MouseEventArgs e)
+        private void RootCA_MouseUp(object sender, MouseEventArgs e)
         {
             if (e.Button == MouseButtons.Right)
             {

@@ -304,7 +304,7 @@ namespace CyteTo
             return uint.TryParse(box.Text.Replace(".", "").Replace(",", "").Replace(" ", "").Replace("\u00A0", "").Replace("\u202F", ""), NumberStyles.None, CultureInfo.InvariantCulture, out baud) && baud != 0;
         }
 
-        #region 15.1 IMU Calibration
+        #region GPS system status sample
         /// <summary>
         /// A JsonElement stays usable only while its JsonDocument is undisposed, unless it came
         /// from Clone(). ReceivedUtc records when the sample arrived.

@@ -131,7 +131,7 @@ namespace CyteTo
                 }
                 ids[r] = id;
             }
-            bool was = applyingConfiguration;
+            bool wasApplyingConfiguration = applyingConfiguration;
             // The IDs themselves do not change, so rewriting the cells must not report a
             // configuration change; the previous flag is restored rather than cleared in case a
             // refill is already in progress.
@@ -145,7 +145,7 @@ namespace CyteTo
                         FileTable.Rows[r].Cells["CanIdColumn"].Value =
                             FormatCanId(ids[r].Value);
             }
-            finally { applyingConfiguration = was; }
+            finally { applyingConfiguration = wasApplyingConfiguration; }
             return true;
         }
 
@@ -322,7 +322,7 @@ namespace CyteTo
             using (JsonDocument document = ConfigurationJsonFile.Read(path, 32768))
             {
                 JsonElement root = document.RootElement;
-                JsonElement wrapper, customer, type, version, generic, files;
+                JsonElement wrapper, customer, type, version, customerSettings, files;
                 // The conditions short-circuit in order, so each property is read only after its
                 // kind has been checked; schemas 1, 2 and 3 are accepted, config_version must fit
                 // a uint, and at most twelve file entries are allowed.
@@ -338,12 +338,12 @@ namespace CyteTo
                     || version.ValueKind != JsonValueKind.Number
                     || !version.TryGetInt32(out int schema)
                     || (schema != 1 && schema != 2 && schema != 3)
-                    || !customer.TryGetProperty("settings", out generic)
-                    || generic.ValueKind != JsonValueKind.Object
-                    || !generic.TryGetProperty("config_version", out JsonElement configVersion)
+                    || !customer.TryGetProperty("settings", out customerSettings)
+                    || customerSettings.ValueKind != JsonValueKind.Object
+                    || !customerSettings.TryGetProperty("config_version", out JsonElement configVersion)
                     || configVersion.ValueKind != JsonValueKind.Number
                     || !configVersion.TryGetUInt32(out uint _)
-                    || !generic.TryGetProperty("files", out files)
+                    || !customerSettings.TryGetProperty("files", out files)
                     || files.ValueKind != JsonValueKind.Array
                     || files.GetArrayLength() > HugSettings.FileCount)
                     throw new InvalidDataException(
@@ -356,15 +356,15 @@ namespace CyteTo
                         || !file.TryGetProperty("enabled", out JsonElement _)
                         || (file.GetProperty("enabled").ValueKind != JsonValueKind.True
                             && file.GetProperty("enabled").ValueKind != JsonValueKind.False)
-                        || !file.TryGetProperty("filename", out JsonElement hugName)
-                        || hugName.ValueKind != JsonValueKind.String
+                        || !file.TryGetProperty("filename", out JsonElement filenameElement)
+                        || filenameElement.ValueKind != JsonValueKind.String
                         || !file.TryGetProperty("can_id", out JsonElement _)
                         || file.GetProperty("can_id").ValueKind != JsonValueKind.Number
                         || !file.GetProperty("can_id").TryGetUInt32(out uint _))
                         throw new InvalidDataException(
                             "Each file entry needs enabled, filename and a numeric CAN ID.");
                 }
-                HugSettings loaded = HugSettings.FromJson(generic, schema);
+                HugSettings loaded = HugSettings.FromJson(customerSettings, schema);
                 string error;
                 if (loaded == null || !loaded.Validate(out error))
                     throw new InvalidDataException("Invalid HUG file entries.");

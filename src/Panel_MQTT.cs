@@ -41,16 +41,16 @@ namespace CyteTo
         /// relative to RootCA. The items act only on RootCA, the only box this handler is attached
         /// to.
         /// </summary>
-        private void MQTTKey_MouseUp(object sender, MouseEventArgs e)
+        private void RootCA_MouseUp(object sender, MouseEventArgs e)
         {
             if (e.Button == MouseButtons.Right)
             {
-                ContextMenuStrip cms = new ContextMenuStrip();
-                cms.Items.Add("Copy", null, new EventHandler((object s, EventArgs ev) => { RootCA.Copy(); }));
-                cms.Items.Add("Insert", null, new EventHandler((object s, EventArgs ev) => { RootCA.Paste(); }));
-                cms.Items.Add("Cut", null, new EventHandler((object s, EventArgs ev) => { RootCA.Cut(); }));
-                cms.Closed += (object s, ToolStripDropDownClosedEventArgs ev) => { BeginInvoke(new Action(cms.Dispose)); };
-                cms.Show(RootCA, e.Location);
+                ContextMenuStrip contextMenu = new ContextMenuStrip();
+                contextMenu.Items.Add("Copy", null, new EventHandler((object s, EventArgs ev) => { RootCA.Copy(); }));
+                contextMenu.Items.Add("Insert", null, new EventHandler((object s, EventArgs ev) => { RootCA.Paste(); }));
+                contextMenu.Items.Add("Cut", null, new EventHandler((object s, EventArgs ev) => { RootCA.Cut(); }));
+                contextMenu.Closed += (object s, ToolStripDropDownClosedEventArgs ev) => { BeginInvoke(new Action(contextMenu.Dispose)); };
+                contextMenu.Show(RootCA, e.Location);
             }
         }
 
@@ -183,7 +183,7 @@ namespace CyteTo
             this.RootCA.Size = new Size(414, 173);
             this.RootCA.TabIndex = 63;
             this.RootCA.Text = "";
-            this.RootCA.MouseUp += new MouseEventHandler(this.MQTTKey_MouseUp);
+            this.RootCA.MouseUp += new MouseEventHandler(this.RootCA_MouseUp);
             // 
             // tabClientCRT
             // 
