@@ -303,8 +303,8 @@ namespace CyteTo
                                 if (message.Contains("dev_nm"))
                                 {
                                     var value = data.GetProperty("dev_nm");
-                                    var name = value.GetString();
-                                    SafeInvoke(PanelDevice.DeviceName, () => PanelDevice.DeviceName.Text = name);
+                                    var deviceName = value.GetString();
+                                    SafeInvoke(PanelDevice.DeviceName, () => PanelDevice.DeviceName.Text = deviceName);
                                 }
                                 // Unlike the substring-test blocks, TryGetProperty simply skips a
                                 // missing key, so these three never end the message early on
@@ -344,8 +344,8 @@ namespace CyteTo
                                 if (message.Contains("led_brt"))
                                 {
                                     var value = data.GetProperty("led_brt");
-                                    var name = value.GetInt16();
-                                    SafeInvoke(PanelUI.LEDbrtness, () => PanelUI.LEDbrtness.Text = name.ToString());
+                                    var ledBrightness = value.GetInt16();
+                                    SafeInvoke(PanelUI.LEDbrtness, () => PanelUI.LEDbrtness.Text = ledBrightness.ToString());
                                 }
                                 // imu_en is shown as text, so it must be a JSON string or null.
                                 // GetString throws for a boolean or a number.
@@ -425,14 +425,14 @@ namespace CyteTo
                                 if (message.Contains("sys_rv3032_en"))
                                 {
                                     var value = data.GetProperty("sys_rv3032_en");
-                                    var name = value.GetString();
-                                    SafeInvoke(PanelHWModules.SysRTCselect, () => PanelHWModules.SysRTCselect.Text = name);
+                                    var rtcSelection = value.GetString();
+                                    SafeInvoke(PanelHWModules.SysRTCselect, () => PanelHWModules.SysRTCselect.Text = rtcSelection);
                                 }
                                 if (message.Contains("sys_pca9538_en"))
                                 {
                                     var value = data.GetProperty("sys_pca9538_en");
-                                    var name = value.GetString();
-                                    SafeInvoke(PanelHWModules.SysIOselect, () => PanelHWModules.SysIOselect.Text = name);
+                                    var ioSelection = value.GetString();
+                                    SafeInvoke(PanelHWModules.SysIOselect, () => PanelHWModules.SysIOselect.Text = ioSelection);
                                 }
                                 // Port enables and loopbacks are separate keys, so a message may
                                 // carry any subset of them. Each boolean that is present updates
@@ -473,17 +473,17 @@ namespace CyteTo
                                 if (message.Contains("rs232a_data_bits"))
                                 {
                                     var value = data.GetProperty("rs232a_data_bits");
-                                    var name = value.GetByte();
-                                    SafeInvoke(PanelRS232.RS232_1_Bits, () => PanelRS232.RS232_1_Bits.Text = name.ToString());
+                                    var dataBits = value.GetByte();
+                                    SafeInvoke(PanelRS232.RS232_1_Bits, () => PanelRS232.RS232_1_Bits.Text = dataBits.ToString());
                                 }
                                 if (message.Contains("rs232a_parity"))
                                 {
                                     var value = data.GetProperty("rs232a_parity");
-                                    var name = value.GetByte();
+                                    var parity = value.GetByte();
                                     // Parity code: 2 shows even, 1 shows odd, and any other byte
                                     // (0, 3, 255) shows none. GetByte throws for values outside
                                     // 0..255.
-                                    var parityText = name switch
+                                    var parityText = parity switch
                                     {
                                         2 => "even",
                                         1 => "odd",
@@ -494,10 +494,10 @@ namespace CyteTo
                                 if (message.Contains("rs232a_stop_bits"))
                                 {
                                     var value = data.GetProperty("rs232a_stop_bits");
-                                    var name = value.GetByte();
+                                    var stopBits = value.GetByte();
                                     // Stop-bit code: 3 shows 2, 2 shows 1.5, and anything else
                                     // shows 1, so both 0 and 1 display as 1.
-                                    var stopBitsText = name switch
+                                    var stopBitsText = stopBits switch
                                     {
                                         3 => "2",
                                         2 => "1.5",
@@ -510,15 +510,15 @@ namespace CyteTo
                                 if (message.Contains("rs232a_protocol"))
                                 {
                                     var value = data.GetProperty("rs232a_protocol");
-                                    var name = value.GetInt32();
-                                    var displayValue = GetRs232ProtocolDisplayName(name);
+                                    var protocol = value.GetInt32();
+                                    var displayValue = GetRs232ProtocolDisplayName(protocol);
                                     SafeInvoke(PanelRS232.RS232_1_prot, () => PanelRS232.RS232_1_prot.Text = displayValue);
                                 }
                                 if (message.Contains("rs232a_storage_format"))
                                 {
                                     var value = data.GetProperty("rs232a_storage_format");
-                                    var name = value.GetInt32();
-                                    var displayValue = GetRs232StorageFormatDisplayName(name);
+                                    var storageFormat = value.GetInt32();
+                                    var displayValue = GetRs232StorageFormatDisplayName(storageFormat);
                                     SafeInvoke(PanelRS232.RS232_1_format, () => PanelRS232.RS232_1_format.Text = displayValue);
                                 }
                                 // GetUInt32 rejects negative or fractional values; for example, -5
@@ -526,29 +526,29 @@ namespace CyteTo
                                 if (message.Contains("rs232a_agg_delay_ms"))
                                 {
                                     var value = data.GetProperty("rs232a_agg_delay_ms");
-                                    var name = value.GetUInt32();
-                                    SafeInvoke(PanelRS232.collecttime1, () => PanelRS232.collecttime1.Text = name.ToString(CultureInfo.InvariantCulture));
+                                    var aggregationDelayMs = value.GetUInt32();
+                                    SafeInvoke(PanelRS232.collecttime1, () => PanelRS232.collecttime1.Text = aggregationDelayMs.ToString(CultureInfo.InvariantCulture));
                                 }
                                 // The GPS sample rate arrives in milliseconds, and
                                 // FormatGpsSampleRateText builds the displayed text from it.
                                 if (message.Contains("rs232a_gps_sample_rate_ms"))
                                 {
                                     var value = data.GetProperty("rs232a_gps_sample_rate_ms");
-                                    var name = value.GetUInt32();
-                                    var displayValue = FormatGpsSampleRateText(name);
+                                    var gpsSampleRateMs = value.GetUInt32();
+                                    var displayValue = FormatGpsSampleRateText(gpsSampleRateMs);
                                     SafeInvoke(PanelRS232.GPSsamplerate1, () => PanelRS232.GPSsamplerate1.Text = displayValue);
                                 }
                                 if (message.Contains("rs232b_data_bits"))
                                 {
                                     var value = data.GetProperty("rs232b_data_bits");
-                                    var name = value.GetByte();
-                                    SafeInvoke(PanelRS232.RS232_2_Bits, () => PanelRS232.RS232_2_Bits.Text = name.ToString());
+                                    var dataBits = value.GetByte();
+                                    SafeInvoke(PanelRS232.RS232_2_Bits, () => PanelRS232.RS232_2_Bits.Text = dataBits.ToString());
                                 }
                                 if (message.Contains("rs232b_parity"))
                                 {
                                     var value = data.GetProperty("rs232b_parity");
-                                    var name = value.GetByte();
-                                    var parityText = name switch
+                                    var parity = value.GetByte();
+                                    var parityText = parity switch
                                     {
                                         2 => "even",
                                         1 => "odd",
@@ -559,8 +559,8 @@ namespace CyteTo
                                 if (message.Contains("rs232b_stop_bits"))
                                 {
                                     var value = data.GetProperty("rs232b_stop_bits");
-                                    var name = value.GetByte();
-                                    var stopBitsText = name switch
+                                    var stopBits = value.GetByte();
+                                    var stopBitsText = stopBits switch
                                     {
                                         3 => "2",
                                         2 => "1.5",
@@ -571,28 +571,28 @@ namespace CyteTo
                                 if (message.Contains("rs232b_protocol"))
                                 {
                                     var value = data.GetProperty("rs232b_protocol");
-                                    var name = value.GetInt32();
-                                    var displayValue = GetRs232ProtocolDisplayName(name);
+                                    var protocol = value.GetInt32();
+                                    var displayValue = GetRs232ProtocolDisplayName(protocol);
                                     SafeInvoke(PanelRS232.RS232_2_prot, () => PanelRS232.RS232_2_prot.Text = displayValue);
                                 }
                                 if (message.Contains("rs232b_storage_format"))
                                 {
                                     var value = data.GetProperty("rs232b_storage_format");
-                                    var name = value.GetInt32();
-                                    var displayValue = GetRs232StorageFormatDisplayName(name);
+                                    var storageFormat = value.GetInt32();
+                                    var displayValue = GetRs232StorageFormatDisplayName(storageFormat);
                                     SafeInvoke(PanelRS232.RS232_2_format, () => PanelRS232.RS232_2_format.Text = displayValue);
                                 }
                                 if (message.Contains("rs232b_agg_delay_ms"))
                                 {
                                     var value = data.GetProperty("rs232b_agg_delay_ms");
-                                    var name = value.GetUInt32();
-                                    SafeInvoke(PanelRS232.collecttime2, () => PanelRS232.collecttime2.Text = name.ToString(CultureInfo.InvariantCulture));
+                                    var aggregationDelayMs = value.GetUInt32();
+                                    SafeInvoke(PanelRS232.collecttime2, () => PanelRS232.collecttime2.Text = aggregationDelayMs.ToString(CultureInfo.InvariantCulture));
                                 }
                                 if (message.Contains("rs232b_gps_sample_rate_ms"))
                                 {
                                     var value = data.GetProperty("rs232b_gps_sample_rate_ms");
-                                    var name = value.GetUInt32();
-                                    var displayValue = FormatGpsSampleRateText(name);
+                                    var gpsSampleRateMs = value.GetUInt32();
+                                    var displayValue = FormatGpsSampleRateText(gpsSampleRateMs);
                                     SafeInvoke(PanelRS232.GPSsamplerate2, () => PanelRS232.GPSsamplerate2.Text = displayValue);
                                 }
                                 // wifi_pwr accepts several encodings: true or false; any integer,
@@ -639,14 +639,14 @@ namespace CyteTo
                                 if (message.Contains("wifi_ssid"))
                                 {
                                     var value = data.GetProperty("wifi_ssid");
-                                    var name = value.GetString();
-                                    SafeInvoke(PanelNetwork.WiFiSSID, () => PanelNetwork.WiFiSSID.Text = name);
+                                    var ssid = value.GetString();
+                                    SafeInvoke(PanelNetwork.WiFiSSID, () => PanelNetwork.WiFiSSID.Text = ssid);
                                 }
                                 if (message.Contains("wifi_pass"))
                                 {
                                     var value = data.GetProperty("wifi_pass");
-                                    var name = value.GetString();
-                                    SafeInvoke(PanelNetwork.WiFipass, () => PanelNetwork.WiFipass.Text = name);
+                                    var password = value.GetString();
+                                    SafeInvoke(PanelNetwork.WiFipass, () => PanelNetwork.WiFipass.Text = password);
                                 }
                                 // The power mode index is clamped into the combo box range: with 3
                                 // items, 5 selects index 2 and -1 selects index 0. Items.Count is
@@ -677,31 +677,31 @@ namespace CyteTo
                                 if (message.Contains("en_st_ip"))
                                 {
                                     var value = data.GetProperty("en_st_ip");
-                                    var name = value.GetString();
-                                    SafeInvoke(PanelNetwork.StaticIPEnable, () => PanelNetwork.StaticIPEnable.Checked = name == "true");
+                                    var staticIpEnabled = value.GetString();
+                                    SafeInvoke(PanelNetwork.StaticIPEnable, () => PanelNetwork.StaticIPEnable.Checked = staticIpEnabled == "true");
                                 }
                                 if (data.TryGetProperty("st_ip", out var stIpElement))
                                 {
-                                    var name = stIpElement.GetString();
-                                    SafeInvoke(PanelNetwork.StaticIPAdress, () => PanelNetwork.StaticIPAdress.Text = name);
+                                    var staticIp = stIpElement.GetString();
+                                    SafeInvoke(PanelNetwork.StaticIPAdress, () => PanelNetwork.StaticIPAdress.Text = staticIp);
                                 }
                                 if (message.Contains("st_gw"))
                                 {
                                     var value = data.GetProperty("st_gw");
-                                    var name = value.GetString();
-                                    SafeInvoke(PanelNetwork.StaticIPGW, () => PanelNetwork.StaticIPGW.Text = name);
+                                    var gateway = value.GetString();
+                                    SafeInvoke(PanelNetwork.StaticIPGW, () => PanelNetwork.StaticIPGW.Text = gateway);
                                 }
                                 if (message.Contains("st_msk"))
                                 {
                                     var value = data.GetProperty("st_msk");
-                                    var name = value.GetString();
-                                    SafeInvoke(PanelNetwork.StaticIPMask, () => PanelNetwork.StaticIPMask.Text = name);
+                                    var netmask = value.GetString();
+                                    SafeInvoke(PanelNetwork.StaticIPMask, () => PanelNetwork.StaticIPMask.Text = netmask);
                                 }
                                 if (message.Contains("st_dns"))
                                 {
                                     var value = data.GetProperty("st_dns");
-                                    var name = value.GetString();
-                                    SafeInvoke(PanelNetwork.StaticIPDNS, () => PanelNetwork.StaticIPDNS.Text = name);
+                                    var dns = value.GetString();
+                                    SafeInvoke(PanelNetwork.StaticIPDNS, () => PanelNetwork.StaticIPDNS.Text = dns);
                                 }
                                 // cora_id uses GetString directly, so a non-string value throws.
                                 // testplan, vehicle and notes go through TryGetStringProperty with
@@ -709,18 +709,18 @@ namespace CyteTo
                                 // a string.
                                 if (data.TryGetProperty("cora_id", out var coraIdElement))
                                 {
-                                    var name = coraIdElement.GetString();
-                                    SafeInvoke(PanelCORA.CoraID, () => PanelCORA.CoraID.Text = name);
+                                    var coraId = coraIdElement.GetString();
+                                    SafeInvoke(PanelCORA.CoraID, () => PanelCORA.CoraID.Text = coraId);
                                 }
                                 if (data.TryGetProperty("testplan", out _))
                                 {
-                                    var name = TryGetStringProperty(data, "testplan", string.Empty);
-                                    SafeInvoke(PanelCORA.CoraTestplan, () => PanelCORA.CoraTestplan.Text = name);
+                                    var testplan = TryGetStringProperty(data, "testplan", string.Empty);
+                                    SafeInvoke(PanelCORA.CoraTestplan, () => PanelCORA.CoraTestplan.Text = testplan);
                                 }
                                 if (data.TryGetProperty("vehicle", out _))
                                 {
-                                    var name = TryGetStringProperty(data, "vehicle", string.Empty);
-                                    SafeInvoke(PanelCORA.CoraVehicle, () => PanelCORA.CoraVehicle.Text = name);
+                                    var vehicle = TryGetStringProperty(data, "vehicle", string.Empty);
+                                    SafeInvoke(PanelCORA.CoraVehicle, () => PanelCORA.CoraVehicle.Text = vehicle);
                                 }
                                 if (data.TryGetProperty("driver", out var driverElement) &&
                                     driverElement.ValueKind == JsonValueKind.String)
@@ -730,8 +730,8 @@ namespace CyteTo
                                 }
                                 if (data.TryGetProperty("notes", out _))
                                 {
-                                    var name = TryGetStringProperty(data, "notes", string.Empty);
-                                    SafeInvoke(PanelCORA.CoraNotes, () => PanelCORA.CoraNotes.Text = name);
+                                    var notes = TryGetStringProperty(data, "notes", string.Empty);
+                                    SafeInvoke(PanelCORA.CoraNotes, () => PanelCORA.CoraNotes.Text = notes);
                                 }
                                 // customer carries a type, a version and a settings object. Only
                                 // type DWO version 1 and type HUG versions 1 to 3 are applied;
@@ -772,10 +772,10 @@ namespace CyteTo
                                 // name set first.
                                 if (data.TryGetProperty("global_fn", out var globalFunctionElement))
                                 {
-                                    var name = GlobalFunctionGenericDisplayName;
+                                    var globalFunction = GlobalFunctionGenericDisplayName;
                                     if (globalFunctionElement.ValueKind == JsonValueKind.Number && globalFunctionElement.TryGetInt32(out var globalFunctionNumeric))
                                     {
-                                        name = globalFunctionNumeric switch
+                                        globalFunction = globalFunctionNumeric switch
                                         {
                                             7 => GlobalFunctionHugDisplayName,
                                             6 => GlobalFunctionM53766HugDisplayName,
@@ -797,7 +797,7 @@ namespace CyteTo
                                         // written. Empty or whitespace gives the generic name.
                                         // Anything else is shown unchanged, so " 1" with a leading
                                         // space is displayed as typed.
-                                        name = globalFunctionText switch
+                                        globalFunction = globalFunctionText switch
                                         {
                                             "0" => GlobalFunctionGenericDisplayName,
                                             "1" => GlobalFunctionCoraDisplayName,
@@ -820,7 +820,7 @@ namespace CyteTo
 
                                     // Whatever name was chosen, including the generic default, is
                                     // written to globalfct.
-                                    SafeInvoke(PanelDevice.globalfct, () => PanelDevice.globalfct.Text = name);
+                                    SafeInvoke(PanelDevice.globalfct, () => PanelDevice.globalfct.Text = globalFunction);
                                 }
                                 // Both time-sync flags are read first. When the message has both,
                                 // the panel is told in one call; when it has only one, a single
@@ -906,8 +906,8 @@ namespace CyteTo
                                 if (data.TryGetProperty("folder_name", out var folderNameElement) &&
                                     folderNameElement.ValueKind == JsonValueKind.String)
                                 {
-                                    var name = folderNameElement.GetString();
-                                    SafeInvoke(PanelStorage.folder_name, () => PanelStorage.folder_name.Text = name ?? string.Empty);
+                                    var folderName = folderNameElement.GetString();
+                                    SafeInvoke(PanelStorage.folder_name, () => PanelStorage.folder_name.Text = folderName ?? string.Empty);
                                 }
                                 if (TryGetBooleanProperty(data, "fastmount", out var fastMountEnabled))
                                 {
@@ -940,47 +940,47 @@ namespace CyteTo
                                 if (message.Contains("ftp_upload_mode"))
                                 {
                                     var value = data.GetProperty("ftp_upload_mode");
-                                    var name = value.GetInt16();
+                                    var uploadMode = value.GetInt16();
                                     SafeInvoke(PanelSFTP.FtpUploadMode, () =>
                                     {
-                                        PanelSFTP.FtpUploadMode.SelectedIndex = name != 0 ? 1 : 0;
+                                        PanelSFTP.FtpUploadMode.SelectedIndex = uploadMode != 0 ? 1 : 0;
                                     });
                                 }
                                 if (message.Contains("ftp_server"))
                                 {
                                     var value = data.GetProperty("ftp_server");
-                                    var name = value.GetString();
-                                    SafeInvoke(PanelSFTP.FtpServer, () => PanelSFTP.FtpServer.Text = name);
+                                    var server = value.GetString();
+                                    SafeInvoke(PanelSFTP.FtpServer, () => PanelSFTP.FtpServer.Text = server);
                                 }
                                 // The port is read as Int32, so 22 shows as 22 and a port above
                                 // 32767, such as 50000, shows as well.
                                 if (message.Contains("ftp_port"))
                                 {
                                     var value = data.GetProperty("ftp_port");
-                                    var name = value.GetInt32();
-                                    SafeInvoke(PanelSFTP.FtpPort, () => PanelSFTP.FtpPort.Text = name.ToString());
+                                    var port = value.GetInt32();
+                                    SafeInvoke(PanelSFTP.FtpPort, () => PanelSFTP.FtpPort.Text = port.ToString());
                                 }
                                 if (message.Contains("ftp_user"))
                                 {
                                     var value = data.GetProperty("ftp_user");
-                                    var name = value.GetString();
-                                    SafeInvoke(PanelSFTP.FtpUser, () => PanelSFTP.FtpUser.Text = name);
+                                    var user = value.GetString();
+                                    SafeInvoke(PanelSFTP.FtpUser, () => PanelSFTP.FtpUser.Text = user);
                                 }
                                 if (message.Contains("ftp_pass"))
                                 {
                                     var value = data.GetProperty("ftp_pass");
-                                    var name = value.GetString();
-                                    SafeInvoke(PanelSFTP.FtpPass, () => PanelSFTP.FtpPass.Text = name);
+                                    var password = value.GetString();
+                                    SafeInvoke(PanelSFTP.FtpPass, () => PanelSFTP.FtpPass.Text = password);
                                 }
                                 // The protocol index is clamped the same way as the WiFi power
                                 // mode: with 2 items, 3 selects index 1 and -2 selects index 0.
                                 if (message.Contains("ftp_protocol"))
                                 {
                                     var value = data.GetProperty("ftp_protocol");
-                                    var name = value.GetInt16();
+                                    var protocol = value.GetInt16();
                                     SafeInvoke(PanelSFTP.FtpProtocol, () =>
                                     {
-                                        PanelSFTP.FtpProtocol.SelectedIndex = Math.Max(0, Math.Min(name, PanelSFTP.FtpProtocol.Items.Count - 1));
+                                        PanelSFTP.FtpProtocol.SelectedIndex = Math.Max(0, Math.Min(protocol, PanelSFTP.FtpProtocol.Items.Count - 1));
                                     });
                                 }
                                 if (TryGetBooleanProperty(data, "ftp_fw_update_en", out var ftpFirmwareUpdateEnabled))
@@ -1021,8 +1021,8 @@ namespace CyteTo
                                 if (message.Contains("aws_broker"))
                                 {
                                     var value = data.GetProperty("aws_broker");
-                                    var name = value.GetString();
-                                    SafeInvoke(PanelMQTT.MQTTBroker, () => PanelMQTT.MQTTBroker.Text = name);
+                                    var broker = value.GetString();
+                                    SafeInvoke(PanelMQTT.MQTTBroker, () => PanelMQTT.MQTTBroker.Text = broker);
                                 }
                                 // aws_port resets the three certificate accumulators, so it starts
                                 // a fresh set of chunks. Chunks in the same message are handled
@@ -1030,8 +1030,8 @@ namespace CyteTo
                                 if (message.Contains("aws_port"))
                                 {
                                     var value = data.GetProperty("aws_port");
-                                    var name = value.GetInt32();
-                                    SafeInvoke(PanelMQTT.MQTTPort, () => PanelMQTT.MQTTPort.Text = name.ToString());
+                                    var port = value.GetInt32();
+                                    SafeInvoke(PanelMQTT.MQTTPort, () => PanelMQTT.MQTTPort.Text = port.ToString());
                                     awsClientCertificateText = "";
                                     awsClientKeyText = "";
                                     awsRootCertificateText = "";
@@ -1047,8 +1047,8 @@ namespace CyteTo
                                     if (message.Contains(rootCertificateChunkKey))
                                     {
                                         var value = data.GetProperty(rootCertificateChunkKey);
-                                        var name = value.GetString();
-                                        awsRootCertificateText += name + "\n";
+                                        var chunk = value.GetString();
+                                        awsRootCertificateText += chunk + "\n";
                                         SafeInvoke(PanelMQTT.RootCA, () => PanelMQTT.RootCA.Text = awsRootCertificateText);
                                     }
                                 }
@@ -1060,8 +1060,8 @@ namespace CyteTo
                                     if (message.Contains(clientCertificateChunkKey))
                                     {
                                         var value = data.GetProperty(clientCertificateChunkKey);
-                                        var name = value.GetString();
-                                        awsClientCertificateText += name + "\n";
+                                        var chunk = value.GetString();
+                                        awsClientCertificateText += chunk + "\n";
                                         SafeInvoke(PanelMQTT.ClientCRT, () => PanelMQTT.ClientCRT.Text = awsClientCertificateText);
                                     }
                                 }
@@ -1073,8 +1073,8 @@ namespace CyteTo
                                     if (message.Contains(clientKeyChunkKey))
                                     {
                                         var value = data.GetProperty(clientKeyChunkKey);
-                                        var name = value.GetString();
-                                        awsClientKeyText += name + "\n";
+                                        var chunk = value.GetString();
+                                        awsClientKeyText += chunk + "\n";
                                         SafeInvoke(PanelMQTT.ClientKey, () => PanelMQTT.ClientKey.Text = awsClientKeyText);
                                     }
                                 }
