@@ -273,7 +273,7 @@ namespace CyteTo
             InitializePanel(PanelHWModules);
             PanelDebugging = new Panel_Debugging();
             InitializePanel(PanelDebugging);
-            PanelDebugging.LogSPI.SelectedIndexChanged += TextBox_TextChanged;
+            PanelDebugging.LogSPI.SelectedIndexChanged += ConfigurationControl_Changed;
             PanelSFTP = new Panel_SFTP();
             InitializePanel(PanelSFTP);
             PanelSFTP.TestUploadRequested += PanelSFTP_TestUploadRequested;
@@ -290,10 +290,10 @@ namespace CyteTo
             PanelIMU.CalibrationStoreRequested += PanelIMU_CalibrationStoreRequested;
             PanelPT100 = new Panel_PT100();
             InitializePanel(PanelPT100);
-            PanelPT100.ConfigurationChanged += TextBox_TextChanged;
+            PanelPT100.ConfigurationChanged += ConfigurationControl_Changed;
             PanelAnalog = new Panel_Analog();
             InitializePanel(PanelAnalog);
-            PanelAnalog.ConfigurationChanged += TextBox_TextChanged;
+            PanelAnalog.ConfigurationChanged += ConfigurationControl_Changed;
             PanelUI = new Panel_UI();
             InitializePanel(PanelUI);
             PanelCORA = new Panel_CORA();
@@ -302,7 +302,7 @@ namespace CyteTo
             InitializePanel(PanelDWO);
             PanelHUG = new Panel_HUG();
             InitializePanel(PanelHUG);
-            PanelHUG.ConfigurationChanged += TextBox_TextChanged;
+            PanelHUG.ConfigurationChanged += ConfigurationControl_Changed;
             PanelResources = new Panel_Resources();
             InitializePanel(PanelResources);
             PanelDateTime = new Panel_DateTime();
@@ -323,10 +323,10 @@ namespace CyteTo
             PanelHWModules.I2C_IMU9250.SelectedIndexChanged += HardwareNavigationSelectionChanged;
             PanelHWModules.I2C_IMU9250.TextChanged += HardwareNavigationSelectionChanged;
             PanelHWModules.I2C_MAX31865.SelectedIndexChanged += HardwareNavigationSelectionChanged;
-            PanelHWModules.I2C_MAX31865.TextChanged += TextBox_TextChanged;
+            PanelHWModules.I2C_MAX31865.TextChanged += ConfigurationControl_Changed;
             PanelHWModules.I2C_ADS1115.SelectedIndexChanged += HardwareNavigationSelectionChanged;
-            PanelHWModules.I2C_ADS1115.TextChanged += TextBox_TextChanged;
-            PanelHWModules.I2C_SC18IS606.TextChanged += TextBox_TextChanged;
+            PanelHWModules.I2C_ADS1115.TextChanged += ConfigurationControl_Changed;
+            PanelHWModules.I2C_SC18IS606.TextChanged += ConfigurationControl_Changed;
             PanelHWModules.portRS232x1.CheckedChanged += HardwareNavigationSelectionChanged;
             PanelHWModules.portRS232x2.CheckedChanged += HardwareNavigationSelectionChanged;
             PanelHWModules.checkBox1.CheckedChanged += HardwareNavigationSelectionChanged;

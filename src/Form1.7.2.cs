@@ -122,7 +122,7 @@ namespace CyteTo
             {
                 if (control is TextBox tb && ShouldTrackConfigTextBox(tb))
                 {
-                    tb.TextChanged += new EventHandler(TextBox_TextChanged);
+                    tb.TextChanged += new EventHandler(ConfigurationControl_Changed);
                 }
                 else if (control.HasChildren)
                 {
@@ -136,7 +136,7 @@ namespace CyteTo
         /// </summary>
         /// <param name="sender">Event source.</param>
         /// <param name="e">Event arguments.</param>
-        private void TextBox_TextChanged(object sender, EventArgs e)
+        private void ConfigurationControl_Changed(object sender, EventArgs e)
         {
             MarkConfigurationChanged();
         }
@@ -195,7 +195,7 @@ namespace CyteTo
             {
                 if (control is CheckBox checkBox)
                 {
-                    checkBox.CheckedChanged += new EventHandler(TextBox_TextChanged);
+                    checkBox.CheckedChanged += new EventHandler(ConfigurationControl_Changed);
                 }
                 else if (control.HasChildren)
                 {

@@ -36,9 +36,9 @@ namespace CyteTo
             // Trimmed text that parses as an integer is treated as a numeric code, so " 4 "
             // becomes "WPA/WPA2 PSK" and "3" becomes "WPA2 PSK" because 3 has no case of its own.
             string text = displayName.Trim();
-            if (int.TryParse(text, System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture, out int index))
+            if (int.TryParse(text, System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture, out int encryptCode))
             {
-                return GetWiFiEncryptDisplayName(index);
+                return GetWiFiEncryptDisplayName(encryptCode);
             }
 
             // Underscores become spaces only for matching, so "wpa_wpa2_psk" becomes "WPA WPA2
@@ -236,7 +236,7 @@ namespace CyteTo
             {
                 if (control is TextBox textBox && ShouldTrackConfigTextBox(textBox))
                 {
-                    textBox.TextChanged += TextBox_TextChanged;
+                    textBox.TextChanged += ConfigurationControl_Changed;
                 }
                 else if (control.HasChildren)
                 {
@@ -247,7 +247,7 @@ namespace CyteTo
             }
         }
 
-        private void TextBox_TextChanged(object sender, EventArgs e)
+        private void ConfigurationControl_Changed(object sender, EventArgs e)
         {
             // Shared handler for both TextBox.TextChanged and CheckBox.CheckedChanged. Only the
             // fact that something changed matters, not which control changed.
@@ -309,7 +309,7 @@ namespace CyteTo
             {
                 if (control is CheckBox checkBox)
                 {
-                    checkBox.CheckedChanged += TextBox_TextChanged;
+                    checkBox.CheckedChanged += ConfigurationControl_Changed;
                 }
                 else if (control.HasChildren)
                 {
@@ -766,7 +766,7 @@ namespace CyteTo
                 // This records whether the raw field itself was present, as opposed to the plain
                 // resistance_ohms fallback.
                 bool hasRawResistance =
-                    resistanceReply.TryGetProperty("raw_resistance_ohms", out JsonElement rawResistanceElement);
+                    resistanceReply.TryGetProperty("raw_resistance_ohms", out _);
 
                 if (useRawChartValues)
                 {
@@ -829,9 +829,9 @@ namespace CyteTo
             // is plotted directly.
             if (!isResistanceResponse &&
                 response.TryGetProperty("reply", out reply) && reply.ValueKind == JsonValueKind.Object &&
-                reply.TryGetProperty("temperature_c", out JsonElement tempElement) &&
-                tempElement.ValueKind == JsonValueKind.Number &&
-                tempElement.TryGetDouble(out double temperature) &&
+                reply.TryGetProperty("temperature_c", out JsonElement temperatureElement) &&
+                temperatureElement.ValueKind == JsonValueKind.Number &&
+                temperatureElement.TryGetDouble(out double temperature) &&
                 reply.TryGetProperty("timestamp_us", out JsonElement timestampElement) &&
                 timestampElement.ValueKind == JsonValueKind.Number &&
                 timestampElement.TryGetInt64(out long timestampUs))

@@ -145,8 +145,8 @@ namespace CyteTo
             PanelNetwork = new Panel_Network();
             InitializePanel(PanelNetwork);
             PanelNetwork.PingTestRequested += PanelNetwork_PingTestRequested;
-            PanelNetwork.WifiPower.SelectedIndexChanged += TextBox_TextChanged;
-            PanelNetwork.WiFiencrypt.SelectedIndexChanged += TextBox_TextChanged;
+            PanelNetwork.WifiPower.SelectedIndexChanged += ConfigurationControl_Changed;
+            PanelNetwork.WiFiencrypt.SelectedIndexChanged += ConfigurationControl_Changed;
             PanelAWSS3 = new Panel_AWSS3();
             InitializePanel(PanelAWSS3);
             PanelMQTT = new Panel_MQTT();
@@ -177,7 +177,7 @@ namespace CyteTo
             PanelDebugging.ResetDiagnosticsReadRequested +=
                 PanelDebugging_ResetDiagnosticsReadRequested;
             InitializePanel(PanelDebugging);
-            PanelDebugging.LogSPI.SelectedIndexChanged += TextBox_TextChanged;
+            PanelDebugging.LogSPI.SelectedIndexChanged += ConfigurationControl_Changed;
             PanelSFTP = new Panel_SFTP();
             InitializePanel(PanelSFTP);
             PanelSFTP.TestUploadRequested += PanelSFTP_TestUploadRequested;
@@ -230,17 +230,17 @@ namespace CyteTo
                 PanelIMU_CalibrationReadRequested;
             PanelPT100 = new Panel_PT100();
             InitializePanel(PanelPT100);
-            PanelPT100.ConfigurationChanged += TextBox_TextChanged;
+            PanelPT100.ConfigurationChanged += ConfigurationControl_Changed;
             PanelPT100.CalibrationStoreRequested +=
                 PanelPT100_CalibrationStoreRequested;
             PanelAnalog = new Panel_Analog();
             InitializePanel(PanelAnalog);
-            PanelAnalog.ConfigurationChanged += TextBox_TextChanged;
+            PanelAnalog.ConfigurationChanged += ConfigurationControl_Changed;
             PanelUI = new Panel_UI();
             InitializePanel(PanelUI);
-            PanelUI.BuzzerAction.SelectedIndexChanged += TextBox_TextChanged;
-            PanelUI.KeyAction.SelectedIndexChanged += TextBox_TextChanged;
-            PanelUI.LEDsignal.SelectedIndexChanged += TextBox_TextChanged;
+            PanelUI.BuzzerAction.SelectedIndexChanged += ConfigurationControl_Changed;
+            PanelUI.KeyAction.SelectedIndexChanged += ConfigurationControl_Changed;
+            PanelUI.LEDsignal.SelectedIndexChanged += ConfigurationControl_Changed;
             PanelUI.BuzzerTestRequested += delegate
             {
                 SendJsonCommand("{\"cfgCmdAvi\":{\"buzzer_test\":true}}");
@@ -251,8 +251,8 @@ namespace CyteTo
             InitializePanel(PanelDWO);
             PanelDWO.DefaultSettingsResetRequested +=
                 PanelDWO_DefaultSettingsResetRequested;
-            PanelDWO.MountingOrientationChanged += TextBox_TextChanged;
-            PanelDWO.WiperTimingChanged += TextBox_TextChanged;
+            PanelDWO.MountingOrientationChanged += ConfigurationControl_Changed;
+            PanelDWO.WiperTimingChanged += ConfigurationControl_Changed;
             // In the five StartDwoMounting calls below, the second argument is true exactly for
             // the verification requests. The first argument is true only for the Z tilt requests,
             // and the third only for the Z drive requests.
@@ -280,7 +280,7 @@ namespace CyteTo
             };
             PanelHUG = new Panel_HUG();
             InitializePanel(PanelHUG);
-            PanelHUG.ConfigurationChanged += TextBox_TextChanged;
+            PanelHUG.ConfigurationChanged += ConfigurationControl_Changed;
             // The HUG panel gets a callback to read the general configuration and another to load
             // it back.
             PanelHUG.GeneralConfigurationProvider = GetHugGeneralConfiguration;
@@ -315,11 +315,11 @@ namespace CyteTo
             PanelHWModules.I2C_IMU9250.TextChanged += HardwareNavigationSelectionChanged;
             PanelHWModules.I2C_MAX31865.SelectedIndexChanged +=
                 HardwareNavigationSelectionChanged;
-            PanelHWModules.I2C_MAX31865.TextChanged += TextBox_TextChanged;
+            PanelHWModules.I2C_MAX31865.TextChanged += ConfigurationControl_Changed;
             PanelHWModules.I2C_ADS1115.SelectedIndexChanged +=
                 HardwareNavigationSelectionChanged;
-            PanelHWModules.I2C_ADS1115.TextChanged += TextBox_TextChanged;
-            PanelHWModules.I2C_SC18IS606.TextChanged += TextBox_TextChanged;
+            PanelHWModules.I2C_ADS1115.TextChanged += ConfigurationControl_Changed;
+            PanelHWModules.I2C_SC18IS606.TextChanged += ConfigurationControl_Changed;
             PanelHWModules.portRS232x1.CheckedChanged +=
                 HardwareNavigationSelectionChanged;
             PanelHWModules.portRS232x2.CheckedChanged +=

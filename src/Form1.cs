@@ -801,7 +801,7 @@ namespace CyteTo
             // `settingsBecameReady` works the same way for settings. Example: on the first call
             // after a logger connects, `_navigationConnectionReady` is null, so this is true and
             // the last panel is restored.
-            bool wasReady = ready && !(_navigationConnectionReady ?? false);
+            bool becameReady = ready && !(_navigationConnectionReady ?? false);
             bool settingsBecameReady = settingsReady && !(_navigationSettingsReady ?? false);
             _navigationConnectionReady = ready;
             _navigationSettingsReady = settingsReady;
@@ -842,10 +842,10 @@ namespace CyteTo
             // arrive while "General Setup" is shown (the fallback page), the last panel is
             // reopened. Otherwise, a selection that has become unavailable is dropped and the idle
             // panel is shown.
-            bool navigationOpenWasRemoved = wasReady ||
+            bool shouldRestoreLastPanel = becameReady ||
                 (ready && treeView1.SelectedNode == null) ||
                 (settingsBecameReady && treeView1.SelectedNode?.Name == "General Setup");
-            if (navigationOpenWasRemoved)
+            if (shouldRestoreLastPanel)
             {
                 RestoreLastNavigationPanel();
             }
@@ -873,10 +873,10 @@ namespace CyteTo
         {
             TreeNode target = FindNodeByName(treeView1.Nodes, _lastNavigationPanelName) ??
                 FindNodeByName(treeView1.Nodes, "General Setup");
-            string restoredPanelName = null;
+            string unavailablePanelName = null;
             if (!NavigationNodeAvailable(target))
             {
-                restoredPanelName = _lastNavigationPanelName;
+                unavailablePanelName = _lastNavigationPanelName;
                 target = FindNodeByName(treeView1.Nodes, "General Setup");
             }
             if (target == null) return;
@@ -886,7 +886,7 @@ namespace CyteTo
             if (ReferenceEquals(treeView1.SelectedNode, target)) treeView1_AfterSelect(treeView1, new TreeViewEventArgs(target));
             else treeView1.SelectedNode = target;
             target.EnsureVisible();
-            if (restoredPanelName != null) _lastNavigationPanelName = restoredPanelName;
+            if (unavailablePanelName != null) _lastNavigationPanelName = unavailablePanelName;
         }
 
         /// <summary>

@@ -254,8 +254,7 @@ namespace CyteTo
                 "Die Datei /usb/bac/2026032823.txt wird ohne FTP vollständig in 4096-Byte-Blöcken über Mailbox und DAST gelesen." + Environment.NewLine +
                 "Beim ersten Fehler wird der Test beendet; USB-Schreibzugriffe finden während des Tests nicht statt.");
 
-            EventHandler handler = UsbMscDiagnosticStartRequested;
-            handler?.Invoke(this, EventArgs.Empty);
+            UsbMscDiagnosticStartRequested?.Invoke(this, EventArgs.Empty);
         }
 
         public void ResetBenchmarkBars()
