@@ -496,8 +496,8 @@ namespace CyteTo
                 if (root.TryGetProperty("cfgCmdAvi", out var startElement) &&
                     string.Equals(TryGetStringProperty(startElement, "status", "n/a"), "error", StringComparison.OrdinalIgnoreCase))
                 {
-                    var reason = startElement.TryGetProperty("reply", out var r)
-                        ? TryGetStringProperty(r, "reason", "n/a")
+                    var reason = startElement.TryGetProperty("reply", out var replyElement)
+                        ? TryGetStringProperty(replyElement, "reason", "n/a")
                         : "n/a";
                     _usbMscDiagnosticPolling = false;
                     SafeInvoke(PanelStorage, () =>
@@ -538,8 +538,8 @@ namespace CyteTo
                 // Command acknowledgement only.
                 if (string.Equals(status, "error", StringComparison.OrdinalIgnoreCase))
                 {
-                    var reason = readElement.TryGetProperty("reply", out var r)
-                        ? TryGetStringProperty(r, "reason", "n/a")
+                    var reason = readElement.TryGetProperty("reply", out var replyElement)
+                        ? TryGetStringProperty(replyElement, "reason", "n/a")
                         : "n/a";
                     _usbMscDiagnosticPolling = false;
                     SafeInvoke(PanelStorage, () =>

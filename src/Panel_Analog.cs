@@ -186,8 +186,7 @@ namespace CyteTo
         /// </summary>
         public bool TryGetConfiguration(out double rate, out double off1, out double slopeValue1, out double off2, out double slopeValue2)
         {
-            double off3, slope3, off4, slope4;
-            return TryGetConfiguration(out rate, out off1, out slopeValue1, out off2, out slopeValue2, out off3, out slope3, out off4, out slope4);
+            return TryGetConfiguration(out rate, out off1, out slopeValue1, out off2, out slopeValue2, out _, out _, out _, out _);
         }
         public bool TryGetConfiguration(out double rate, out double off1, out double slopeValue1, out double off2, out double slopeValue2, out double off3, out double slopeValue3, out double off4, out double slopeValue4)
         {

@@ -254,12 +254,12 @@ namespace CyteTo
                 ?? ProtocolOptions[0];
         }
 
-        private static bool ApplyGpsGnssState(ComboBox protocolComboBox, Label label, RichTextBox infoBox, Label sampleRateLabel, ComboBox sampleRateBox)
+        private static bool ApplyGpsGnssState(ComboBox protocolComboBox, Label protocolLabel, RichTextBox infoBox, Label sampleRateLabel, ComboBox sampleRateBox)
         {
             var isGpsGnss = IsGpsGnssProtocol(protocolComboBox.Text);
 
-            label.Text = "GPS/GNSS:";
-            label.Visible = isGpsGnss;
+            protocolLabel.Text = "GPS/GNSS:";
+            protocolLabel.Visible = isGpsGnss;
             infoBox.Visible = isGpsGnss;
             infoBox.ReadOnly = true;
             sampleRateLabel.Text = "Sample rate";
