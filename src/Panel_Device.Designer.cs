@@ -112,7 +112,7 @@ namespace CyteTo
             this.globalfct.Size = new System.Drawing.Size(115, 21);
             this.globalfct.TabIndex = 17;
             this.globalfct.Text = "generic";
-            this.globalfct.SelectedIndexChanged += new System.EventHandler(this.comboBox1_SelectedIndexChanged_1);
+            this.globalfct.SelectedIndexChanged += new System.EventHandler(this.globalfct_SelectedIndexChanged);
             // 
             // rTBproduct
             // 

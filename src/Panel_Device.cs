@@ -13,7 +13,7 @@ namespace CyteTo
 			this.Dock = DockStyle.Fill;
         }
 
-        private void comboBox1_SelectedIndexChanged_1(object sender, EventArgs e)
+        private void globalfct_SelectedIndexChanged(object sender, EventArgs e)
         {
             rTBproduct.Text = "";
             if (String.Equals(globalfct.Text, "generic", StringComparison.OrdinalIgnoreCase))

@@ -54,7 +54,7 @@ namespace CyteTo
             }
         }
 
-        private void tabPage2_Click(object sender, EventArgs e)
+        private void tabRootCA_Click(object sender, EventArgs e)
         {
 
         }
@@ -162,7 +162,7 @@ namespace CyteTo
             this.tabRootCA.TabIndex = 1;
             this.tabRootCA.Text = "Root CA";
             this.tabRootCA.UseVisualStyleBackColor = true;
-            this.tabRootCA.Click += new EventHandler(this.tabPage2_Click);
+            this.tabRootCA.Click += new EventHandler(this.tabRootCA_Click);
             // 
             // label4
             // 

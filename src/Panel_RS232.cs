@@ -307,17 +307,17 @@ namespace CyteTo
 
         }
 
-        private void label15_Click(object sender, EventArgs e)
+        private void ProtLabel1_Click(object sender, EventArgs e)
         {
 
         }
 
-        private void comboBox1_SelectedIndexChanged(object sender, EventArgs e)
+        private void GPSsamplerate1_SelectedIndexChanged(object sender, EventArgs e)
         {
 
         }
 
-        private void label15_Click_1(object sender, EventArgs e)
+        private void GPSrate1_Click(object sender, EventArgs e)
         {
 
         }
@@ -487,7 +487,7 @@ namespace CyteTo
             this.GPSsamplerate1.Size = new Size(70, 21);
             this.GPSsamplerate1.TabIndex = 149;
             this.GPSsamplerate1.Text = "1 Hz";
-            this.GPSsamplerate1.SelectedIndexChanged += new EventHandler(this.comboBox1_SelectedIndexChanged);
+            this.GPSsamplerate1.SelectedIndexChanged += new EventHandler(this.GPSsamplerate1_SelectedIndexChanged);
             //
             // GPSrate1
             //
@@ -497,7 +497,7 @@ namespace CyteTo
             this.GPSrate1.Size = new Size(63, 13);
             this.GPSrate1.TabIndex = 148;
             this.GPSrate1.Text = "Sample rate";
-            this.GPSrate1.Click += new EventHandler(this.label15_Click_1);
+            this.GPSrate1.Click += new EventHandler(this.GPSrate1_Click);
             //
             // ProtLabel1
             //
@@ -509,7 +509,7 @@ namespace CyteTo
             this.ProtLabel1.TabIndex = 147;
             this.ProtLabel1.Text = "GPS/GNSS:";
             this.ProtLabel1.Visible = false;
-            this.ProtLabel1.Click += new EventHandler(this.label15_Click);
+            this.ProtLabel1.Click += new EventHandler(this.ProtLabel1_Click);
             //
             // ProtInfo1
             //
