@@ -260,7 +260,7 @@ namespace CyteTo
         private void SetUtcTimeButton_Click(object sender, EventArgs e)
         {
             DateTime value;
-            if (TryParseUtcDateTime(LokalUTCtime.Text, out value))
+            if (TryParseDisplayedDateTime(LokalUTCtime.Text, out value))
             {
                 RaiseUtcTimeSetRequested(value);
                 return;
@@ -276,7 +276,7 @@ namespace CyteTo
         private void SetUserTimeButton_Click(object sender, EventArgs e)
         {
             DateTime value;
-            if (!TryParseUtcDateTime(localusertime.Text, out value))
+            if (!TryParseDisplayedDateTime(localusertime.Text, out value))
             {
                 MessageBox.Show(
                     "User time must match " + DateTimeFormat + ".",
@@ -290,7 +290,7 @@ namespace CyteTo
             RaiseUtcTimeSetRequested(utcValue);
         }
 
-        private static bool TryParseUtcDateTime(string value, out DateTime dateTime)
+        private static bool TryParseDisplayedDateTime(string value, out DateTime dateTime)
         {
             return DateTime.TryParseExact(
                 value,

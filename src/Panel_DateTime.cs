@@ -365,7 +365,7 @@ namespace CyteTo
             DateTime utcDateTime;
             // The displayed text is parsed instead of reading the clock, so the time sent is the
             // last tick's value and can be up to about a second old.
-            if (!TryParseUtcDateTime(this.LokalUTCtime.Text, out utcDateTime))
+            if (!TryParseDisplayedDateTime(this.LokalUTCtime.Text, out utcDateTime))
             {
                 MessageBox.Show(
                     "UTC time must match " + DateTimeFormat + ".",
@@ -381,7 +381,7 @@ namespace CyteTo
         private void SetUserTimeButton_Click(object sender, EventArgs e)
         {
             DateTime localDateTime;
-            if (!TryParseUtcDateTime(this.localusertime.Text, out localDateTime))
+            if (!TryParseDisplayedDateTime(this.localusertime.Text, out localDateTime))
             {
                 MessageBox.Show(
                     "User time must match " + DateTimeFormat + ".",
@@ -414,7 +414,7 @@ namespace CyteTo
         /// Only the exact format is accepted. The result has Unspecified kind, and no time zone is
         /// applied here.
         /// </summary>
-        private static bool TryParseUtcDateTime(string value, out DateTime dateTime)
+        private static bool TryParseDisplayedDateTime(string value, out DateTime dateTime)
         {
             return DateTime.TryParseExact(
                 value,
