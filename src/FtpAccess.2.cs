@@ -23,9 +23,9 @@ namespace CyteTo
 
         public static bool FileExists(string ftpServer, string user, string password, string fileName)
         {
-            // Asking for the file size is how existence is probed: a reply means the file is
-            // there.
-            return ExecuteFileRequest(ftpServer, user, password, fileName, WebRequestMethods.Ftp.GetFileSize);
+            // Asking for the file's date is how existence is probed: a reply means the file is
+            // there. (SIZE is sent without TYPE I, and many servers refuse it in ASCII mode.)
+            return ExecuteFileRequest(ftpServer, user, password, fileName, WebRequestMethods.Ftp.GetDateTimestamp);
         }
 
         private static bool ExecuteFileRequest(string ftpServer, string user, string password, string fileName, string method)
