@@ -288,7 +288,7 @@ namespace CyteTo.Tests
             _logger.Form.BeginInvoke(new System.Action(() => Call("RestoreConfigurationFromFile", file)));
             Assert.Contains("Konfiguration wiederherstellen", _logger.Answer(DialogResult.OK));
             Assert.Equal(writes, _logger.Log("WRITE").Length);
-            Assert.Equal("Restore Configuration", Text(Box(Page<Panel_Configuration>(), "button1")));
+            _logger.WaitUntil(() => Text(Box(Page<Panel_Configuration>(), "button1")) == "Restore Configuration", 10, "the restore button to be free again");
         }
     }
 }
